@@ -1,0 +1,16 @@
+using mw;
+
+namespace logcon
+{
+    public class MsgConnInfo
+    {
+        /// <summary>
+        /// Starts empty rather than null; the int fields start at zero.
+        /// </summary>
+        public string msgID = "";
+        public int SzStart;
+        public int SzTransfd;
+        public int SyncMode;
+        public int Fsize;       
+    }
+}
