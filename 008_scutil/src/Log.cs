@@ -317,7 +317,7 @@ namespace scutil
         }
 
 		// PutLogTmp - запись временного лога в файл через запись в темп файл по ID
-		public void PutLogTmp(string InBuf, string ID, int Level)
+		public void PutLogTmp(string InBuf, string ID, int Level = 1)
 		{
 			// test level
 			if (Level > InitLevel)
