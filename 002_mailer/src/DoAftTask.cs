@@ -11,7 +11,7 @@ namespace mailer
     {
         public IntPtr hCtrl = IntPtr.Zero;
         public SendAftMsg delegSendAftMsg;
-        public Zaldebex.AftInf aftInf = new mailer.Zaldebex.AftInf(null);
+        public Zaldebex.AftInf aftInf = new Zaldebex.AftInf(null);
 
         public System.Threading.Thread ThreadAft = null;
         
@@ -39,7 +39,7 @@ namespace mailer
         /// </summary>
         public void CreateAftMsg(FileInfo fiTemp)
         {
-            mailer.Zaldebex.MsgInfo msgInf = new Zaldebex.MsgInfo(null);
+            Zaldebex.MsgInfo msgInf = new Zaldebex.MsgInfo(null);
             
             msgInf.fromEmail = aftInf.Originator;
             msgInf.rcpArr = aftInf.rcpArr;
@@ -51,7 +51,7 @@ namespace mailer
             else
                 msgInf.Subject = String.Format("{0}", aftInf.Subject);
 
-            Zaldebex.BprtInf bprtInf = new mailer.Zaldebex.BprtInf();
+            Zaldebex.BprtInf bprtInf = new Zaldebex.BprtInf();
             bprtInf.fName = fiTemp.FullName;
             Int32 fSize = 0;
             String fSizeErr = "";

@@ -162,7 +162,7 @@ namespace mailer
         /// Adds addTxt only when the list does not already hold it, comparing without case, so
         /// repeated lines and entries already present are skipped.
         /// </summary>
-        private void AddToFilter(String addTxt, ref mailer.Zaldebex.Filter inf)
+        private void AddToFilter(String addTxt, ref Zaldebex.Filter inf)
         {
             Boolean foundExists = false;
             if (addSender == true)
@@ -206,7 +206,7 @@ namespace mailer
 
             for (int i = 0; i < listViewFilters.SelectedItems.Count; i++)
             {
-                mailer.Zaldebex.Filter tv = (mailer.Zaldebex.Filter)listViewFilters.SelectedItems[i].Tag;
+                Zaldebex.Filter tv = (Zaldebex.Filter)listViewFilters.SelectedItems[i].Tag;
                 String[] paramStr = txtBoxParams.Lines;
                 // Empty lines of the text box are added as entries too.
                 foreach (String addTxt in paramStr)
@@ -225,7 +225,7 @@ namespace mailer
             if (listViewFilters.SelectedItems.Count < 1)
                 return;
 
-            mailer.Zaldebex.Filter tv = (mailer.Zaldebex.Filter)listViewFilters.SelectedItems[0].Tag;
+            Zaldebex.Filter tv = (Zaldebex.Filter)listViewFilters.SelectedItems[0].Tag;
             prconf.MsgFilter msgFlt = new prconf.MsgFilter();
             msgFlt.msgWork = Mailer.msgWork;
             msgFlt.filter = tv;

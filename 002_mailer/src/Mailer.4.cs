@@ -5,7 +5,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Globalization;
 using AxSHDocVw;
-using SHDocVw;
 using mshtml;
 using prconf;
 using logcon;
@@ -14,6 +13,8 @@ using Zaldebex;
 using msgwnd;
 using RichTextExLib;
 using TrSess;
+using FldNodeSet = Zaldebex.FldNodeSet;
+using ListViewItemComparer = Zaldebex.ListViewItemComparer;
 
 namespace mailer {
   public partial class Mailer : System.Windows.Forms.Form {
@@ -70,7 +71,7 @@ public void DisplayPrevMsg (ref MsgInfo inf, ref int lvMsgIndex) {
 //-------------------------------------------------------------------------------
   if (FldTreeView.SelectedNode == null) 
     return;
-  if (gCurrentFldSet.Mode != 0)
+  if (gCurrentFldSet.Mode == 0)
    return;
   int msgs_count = gCurrentFldSet.msgLV.SelectedItems.Count;
   if (msgs_count < 1)
@@ -94,7 +95,7 @@ public void DisplayNextMsg (ref MsgInfo inf, ref int lvMsgIndex) {
   if (FldTreeView.SelectedNode == null) 
     return;
 
-  if (gCurrentFldSet.Mode != 0)
+  if (gCurrentFldSet.Mode == 0)
    return;
   int msgs_count = gCurrentFldSet.msgLV.SelectedItems.Count;
   if (msgs_count < 1)
@@ -124,7 +125,7 @@ public void LoadDisplaySeldMsg () {
   btnViewOrigMsgForReport.Visible = false;
   btnViewReportText.Visible = false;
 
-  if (gCurrentFldSet.Mode != 0)
+  if (gCurrentFldSet.Mode == 0)
    return;
 
   if (gCurrentFldSet.msgLV.SelectedItems.Count < 1) {
@@ -240,7 +241,7 @@ public void OpenSeldMessage () {
   if (FldTreeView.SelectedNode == null) 
     return;
 
-  if (gCurrentFldSet.Mode != 0)
+  if (gCurrentFldSet.Mode == 0)
    return;
   int msgs_count = gCurrentFldSet.msgLV.SelectedItems.Count;
   if (msgs_count < 1)
@@ -364,7 +365,7 @@ public void MoveCopyMsgToFolder (bool move) {
     return;
   }
 
-  if (gCurrentFldSet.Mode != 0)
+  if (gCurrentFldSet.Mode == 0)
    return;
 
   int msgs_count = gCurrentFldSet.msgLV.SelectedItems.Count;

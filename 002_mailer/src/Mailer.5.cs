@@ -8,7 +8,7 @@ using Microsoft.Win32;
 using scutil;
 using Zaldebex;
 using prconf;
-using RichTextBoxExtended;
+using FldNodeSet = Zaldebex.FldNodeSet;
 using TrSess;
 
 namespace mailer
@@ -190,7 +190,7 @@ namespace mailer
 				}
 			// If no profile is marked default the button keeps a plain tooltip; with several
 			// defaults the last one wins for gDefaultProfile and the tooltip.
-			if (toolStripSplitBtnDeliverHUB.ToolTipText.Length < 1) toolStripSplitBtnDeliverHUB.ToolTipText=toolTipDeliver;
+			if (String.IsNullOrEmpty(toolStripSplitBtnDeliverHUB.ToolTipText)) toolStripSplitBtnDeliverHUB.ToolTipText=toolTipDeliver;
 			}
 
 		#endregion
@@ -428,15 +428,15 @@ namespace mailer
 		/// </summary>
 		public void SaveFromMsgAddrToAddrBook(int mode) // 0-from, 1-cc, 2-bcc
 			{
-			int cnt = this.MsgListView.SelectedItems.Count;
+			int cnt = gCurrentFldSet.msgLV.SelectedItems.Count;
 			if (cnt < 1) return;
 
 			FldNodeSet fldSetWnd = (FldNodeSet) FldTreeView.SelectedNode.Tag;
 			string fldPath = fldSetWnd.FldMboxPath;
-			ListViewItem lvItem = this.MsgListView.SelectedItems[0];
+			ListViewItem lvItem = gCurrentFldSet.msgLV.SelectedItems[0];
 			MsgInfo msgInf=(MsgInfo)lvItem.Tag;
 			msgwnd.MsgView msgWnd = new msgwnd.MsgView (ref msgInf);
-			msgWnd.SlcdMsgFldIndex = this.MsgListView.SelectedItems[0].Index;
+			msgWnd.SlcdMsgFldIndex = gCurrentFldSet.msgLV.SelectedItems[0].Index;
 			msgWnd.SlcdFldPath = fldPath;
 			msgWnd.msgWork = msgWork;
 			msgWnd.fldSet = fldSetWnd;
@@ -470,7 +470,7 @@ namespace mailer
 				if (mode == 0 && fldSetWnd.Mode == 2)
 					this.lblFldStat.Text = String.Format ("{0} ({1})", fldSetWnd.FldName, fldSetWnd.msgLV.Items.Count);
 					else
-				if (mode == 1 && fldSetWnd.Mode == 5)
+				if (mode == 1 && fldSetWnd.Mode == 3)
 					this.lblFldStat.Text = String.Format ("{0} ({1})", fldSetWnd.FldName, fldSetWnd.msgLV.Items.Count);
 				} else fldSetWnd=null;
 		

@@ -34,6 +34,7 @@ namespace mailer
 			AddrBook = new AddressBookDll.AddressBook();
 
 			AddrBook.AddrBookPath = msgWork.AddrBookFile;
+			AddrBook.ConfigAddrLangPath = string.Format("{0}\\addrlang.ini", Application.StartupPath);
 			AddrBook.ShowDialog();
 		}
 

@@ -6,21 +6,11 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
-using InfoReg;
-using RichTextBoxEx;
-using SHDocVw;
-using Shell32;
 using scutil;
 using logcon;
-using ProdConfig;
 using msgwnd;
 using Zaldebex;
-using MHtmlEdit;
-using addrbk;
-using newmailedit;
-using newmailedit.helpers;
-
-using mailer.helpers;
+using FldNodeSet = Zaldebex.FldNodeSet;
 
 using TrSess;
 

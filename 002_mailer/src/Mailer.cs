@@ -300,7 +300,7 @@ namespace mailer {
             string appRootKey = Mailer.appRootKey;
 
 			try {
-				appRegKey = Registry.LocalMachine.OpenSubKey(appRootKey, true);
+				appRegKey = Registry.LocalMachine.OpenSubKey(appRootKey);
 			} catch (Exception exc) {
 				string s = "Error open registry, err: {0}";
 				Mbox(s, exc.Message);

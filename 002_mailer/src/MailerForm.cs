@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Net.Sockets;
 using scutil;
-using myXMLstack;
 using Microsoft.Win32;
 using System.Globalization;
 
@@ -175,14 +174,14 @@ namespace mailer
 
 			btnViewConnLog.Enabled = false;
 
-			// Inbox is the second child of the first root node and Outbox the third. The message
+			// The Inbox and Outbox message
 			// lists are read only if they are still empty, so lists already loaded are kept.
-			Zaldebex.FldNodeSet fSetInbox = (Zaldebex.FldNodeSet)FldTreeView.Nodes[0].Nodes[1].Tag;
+			Zaldebex.FldNodeSet fSetInbox = gfldSetInbox;
 			if(fSetInbox.msgList.message.Count < 1)
 			{
 				msgWork.ReadFldMessagesList_1(ref fSetInbox);
 			}
-			Zaldebex.FldNodeSet fSetOutbox = (Zaldebex.FldNodeSet)FldTreeView.Nodes[0].Nodes[2].Tag;
+			Zaldebex.FldNodeSet fSetOutbox = gfldSetOutbox;
 			if(fSetOutbox.msgList.message.Count < 1)
 			{
 				msgWork.ReadFldMessagesList_1(ref fSetOutbox);

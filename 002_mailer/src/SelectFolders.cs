@@ -20,6 +20,7 @@ namespace mailer
 		public string sldFolderFullPath = "";
 		public System.Windows.Forms.Label lblFolderName;
 		public int mode = 0;
+		public enum FldrDlgModes { FLDRS_COPY_MOVE_MSG = 4 }	// values of mode: 0 select, 1 create, 2 rename, 3 move folder
 		public System.Windows.Forms.TreeNode seldNode = null;
 		public System.Windows.Forms.TreeNodeCollection nodes = null;
 		public Zaldebex.FldNodeSet fldSeldSet = null;

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Configuration;
 using RichTextExLib;
-using mailer.ISOL;
-using LorvoviaUtil;
 using System.Security.Principal;
 
 

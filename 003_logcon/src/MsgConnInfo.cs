@@ -14,3 +14,6 @@ namespace logcon
         public int Fsize;       
     }
 }
+
+// "using mw;" above names this namespace; nothing else declares it
+namespace mw { }

@@ -462,6 +462,14 @@ public class RcpInf
 
                public string BodyText = "";
 
+               public enum MsgHdrTypes { MSGH_MAIL = 1, MSGH_REPORT = 11 }
+               public enum MsgStatusTypes { MSGST_SENDING = 2, MSGST_SENT = 5 }
+               // column IDs of the message list views (see Mailer.AddColumnd)
+               public enum MsgColumnMap { COLUMN_MSGTIME = 6, COLUMN_FlDTIME = 7, COLUMN_MSGSIZE = 8, COLUMN_MSGBODYSIZE = 9, COLUMN_FROM_TIME = 12 }
+
+          public MsgInfo ()
+          {
+          }
 
           public MsgInfo (  MsgInfo mInf )
           {
@@ -583,6 +591,8 @@ public class FldNodeSet
 
           public int ImgIndex = 0;
           public int Mode;
+          // modes below 20 are disk folders, 21/22 the server's in/out views
+          public enum FldMode { FLDM_SERVER_LIGHT = 21 }
 
 
           public ArrayList             columns     = new ArrayList();
@@ -1070,6 +1080,10 @@ public class  ConnectProfile
 
 
 
+
+        public ConnectProfile ()
+        {
+        }
 
         public ConnectProfile ( ConnectProfile prof )
         {

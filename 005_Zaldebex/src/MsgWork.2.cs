@@ -957,9 +957,9 @@ namespace Zaldebex
                 {
                     for ( i = 0; i < msgInf.bprtArr.GetCount(); i++ )
                     {
-                        for ( j = 0; j < inf.AttachNames.Count; j++ )
+                        for ( j = 0; j < inf.InAttachNames.Count; j++ )
                         {
-                            buf = (string)inf.AttachNames[j];
+                            buf = (string)inf.InAttachNames[j];
 
                             BprtInf bpi = msgInf.bprtArr.GetItem( i );
 

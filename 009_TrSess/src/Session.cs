@@ -22,6 +22,12 @@ namespace TrSess
 	{
 		public static AppSettingsReader configurationAppSettings = new AppSettingsReader();
 
+		// Mode 1 is the transfer session run from the main window.
+		public enum SessionModes
+		{
+			SESS_ALONE=1
+		}
+
 		public delegate void AddStatusTextMainWnd(String Buf);
 		public delegate void FirstInitTrStatMainWnd(int MsgToRcv,int BytesToRcv,int progrBarRecvd,int MsgToSnd,int BytesToSnd,int progrBarSent);
 		public delegate void UpdateTrStatMainWnd(int MsgRcvd,int BytesRcvd,int progrBarRcvd,int MsgSent,int MsgCfmd,int BytesSent,int progrBarSent);

@@ -1,6 +1,6 @@
 namespace msgwnd
 {
-    partial class MsgView1
+    partial class MsgView
     {
         private System.ComponentModel.IContainer components;
 
@@ -16,7 +16,7 @@ namespace msgwnd
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MsgView1));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MsgView));
             System.Configuration.AppSettingsReader configurationAppSettings = new System.Configuration.AppSettingsReader();
             this.imgListFiles = new System.Windows.Forms.ImageList(this.components);
             this.imgListToolBar = new System.Windows.Forms.ImageList(this.components);
@@ -804,7 +804,7 @@ namespace msgwnd
             this.rtbMsgBody.TabIndex = 37;
             this.rtbMsgBody.Text = "";
             // 
-            // MsgView1
+            // MsgView
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -817,9 +817,9 @@ namespace msgwnd
             this.Controls.Add(this.panelFrom);
             this.Controls.Add(this.toolStrip1);
             this.Menu = this.mainMenu;
-            this.Name = "MsgView1";
-            this.Text = "MsgView1";
-            this.Load += new System.EventHandler(this.MsgView1_Load);
+            this.Name = "MsgView";
+            this.Text = "MsgView";
+            this.Load += new System.EventHandler(this.MsgView_Load);
             this.ctxMenuSelectedAddr.ResumeLayout(false);
             this.ctxMenuCopy.ResumeLayout(false);
             this.toolStrip1.ResumeLayout(false);
