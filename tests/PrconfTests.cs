@@ -118,6 +118,12 @@ public class PrconfTests
 			Assert.Equal("m1", Val("transport\\profiles\\dial", "Modem"));
 			Assert.Equal("COM2", Val("transport\\profiles\\dial", "ComPort"));
 			Assert.Equal("tcp", Val("transport\\profiles", "DefaultProfile"));
+			// a taken name is refused
+			OnDialog<DialProfile>(env, d => { d.tbProfName.Text = "ras"; d.tbUsrName.Text = "u"; d.tbUsrPassw.Text = "p"; d.tbSrvIP.Text = "127.0.0.9"; Ok(d, "btnOK_MouseDown_1"); });
+			w.btnAdd.PerformClick();
+			int boxes = env.Boxes;
+			Assert.True(boxes > 0);
+			Assert.Equal("127.0.0.1", Val("transport\\profiles\\ras", "ServerIP"));
 			// Renaming the default profile drops the old key and moves the default
 			Sel(w, 0, "tcp");
 			OnDialog<DialProfile>(env, d => { d.tbProfName.Text = "tcp2"; Ok(d, "btnOK_MouseDown_1"); });
@@ -130,7 +136,7 @@ public class PrconfTests
 			Assert.False(Exists("transport\\profiles\\tcp2"));
 			Assert.Equal(2, env.Msg.ConnProfArr.GetCount());
 			Assert.Equal(5, reloadProf);
-			Assert.Equal(0, env.Boxes);
+			Assert.Equal(boxes, env.Boxes);
 			w.Close();
 		}
 	}
@@ -318,6 +324,34 @@ public class PrconfTests
 			Assert.Equal(0, env.Boxes);
 			w.Close();
 			srv.Stop();
+		}
+	}
+
+	// The main window's Configuration button: a new profile joins its profile menu, the user dialog gets its folders
+	[Fact]
+	public void MailerConfigurationWindow()
+	{
+		using (TestEnv env = new TestEnv())
+		{
+			env.Set("", "UnreadFldMsg", "", "CompressLevel", 4, "Lang", 0);
+			mailer.Mailer.appRootKey = TestEnv.RootKey;
+			Assert.Equal(1, mailer.Program.InitSettings());
+			mailer.Mailer m = new mailer.Mailer();
+			m.Show();
+			m.GetType().GetMethod("toolStripSplitBtnConfig_ButtonClick", All).Invoke(m, new object[] { null, EventArgs.Empty });
+			ConfWnd w = null;
+			foreach (Form f in Application.OpenForms) if (f is ConfWnd) w = (ConfWnd)f;
+			OnDialog<DialProfile>(env, d => { d.tbProfName.Text = "tcp"; d.tbUsrName.Text = "u"; d.tbUsrPassw.Text = "p"; d.tbSrvIP.Text = "127.0.0.1"; Ok(d, "btnOK_MouseDown_1"); });
+			w.btnAdd.PerformClick();
+			Assert.Equal("Connection profile \"tcp\"", F<ToolStripSplitButton>(m, "toolStripSplitBtnDeliverHUB").DropDownItems[0].Text);
+			w.tabConf.SelectedIndex = 2;
+			string folders = "";
+			OnDialog<User>(env, d => { foreach (TreeNode n in F<TreeView>(d, "FldTreeView").Nodes[0].Nodes) folders += ((prconf.FldNodeSet)n.Tag).FldName + " "; d.Close(); });
+			w.btnAdd.PerformClick();
+			Assert.Equal("Inbox Outbox Drafts Deleted Sent ", folders);
+			Assert.Equal(0, env.Boxes);
+			w.Close();
+			m.Close();
 		}
 	}
 
