@@ -11,12 +11,12 @@ using Zaldebex;
 
 public class MailerTests
 {
-	static void Pump(int ms)
+	internal static void Pump(int ms)
 	{
 		for (int i = 0; i < ms / 20; i++) { Application.DoEvents(); Thread.Sleep(20); }
 	}
 
-	static int FreePort()
+	internal static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();

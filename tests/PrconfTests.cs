@@ -26,7 +26,7 @@ public class PrconfTests
 	}
 
 	// Runs act on the next dialog T shown; the env's box closer waits until then.
-	static void OnDialog<T>(TestEnv env, Action<T> act) where T : Form
+	internal static void OnDialog<T>(TestEnv env, Action<T> act) where T : Form
 	{
 		Timer box = F<Timer>(env, "boxTimer");
 		box.Stop();
@@ -268,9 +268,9 @@ public class PrconfTests
 	}
 
 	// The transfer server stand-in with user bob, and the default profile "srv" pointing at it
-	static trserver.TrServer Server(TestEnv env)
+	internal static trserver.TrServer Server(TestEnv env, string rules = "")
 	{
-		File.WriteAllText(Path.Combine(env.Dir, "users"), "bob pb bob@example.com\n");
+		File.WriteAllText(Path.Combine(env.Dir, "users"), "bob pb bob@example.com " + rules + "\n");
 		trserver.TrServer srv = new trserver.TrServer(Path.Combine(env.Dir, "users"), Path.Combine(env.Dir, "srv"));
 		srv.Start(0);
 		env.Set("transport\\profiles", "DefaultProfile", "srv");

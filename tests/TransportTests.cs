@@ -46,7 +46,7 @@ public class TransportTests : IDisposable
 		return p;
 	}
 
-	static MsgInfo Send(TestEnv env, string subject, string body)
+	internal static MsgInfo Send(TestEnv env, string subject, string body)
 	{
 		MsgInfo m = new MsgInfo();
 		m.ID = scutil.UID.GetID(16);
@@ -72,7 +72,7 @@ public class TransportTests : IDisposable
 
 	// As MailerForm.DoTransfSession: InitSess, DoSession, then the received messages are sorted in.
 	// stop(sess, bytesRcvd, bytesSent) may set BreakSess; held gets the bytes resumed (rcvd, sent).
-	int Deliver(TestEnv env, ConnectProfile p, List<string> sent, Func<Session, int, int, bool> stop = null, int[] held = null)
+	internal static int Deliver(TestEnv env, ConnectProfile p, List<string> sent, Func<Session, int, int, bool> stop = null, int[] held = null)
 	{
 		Session s = new Session();
 		s.msgWork = env.Msg;

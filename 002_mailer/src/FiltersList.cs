@@ -211,6 +211,14 @@ namespace mailer
                 // Empty lines of the text box are added as entries too.
                 foreach (String addTxt in paramStr)
                     AddToFilter(addTxt, ref tv);
+                // Kept in the registry as the filter dialog keeps an edited filter
+                prconf.MsgFilter flt = new prconf.MsgFilter();
+                flt.msgWork = Mailer.msgWork;
+                flt.filter = tv;
+                flt.Edit = true;
+                flt.OldName = tv.Name;
+                flt.subKeyFilters = String.Format("{0}\\messagefilters", Mailer.msgWork.ProgRootKey);
+                flt.WriteToRegistry();
             }
 
             this.Close();

@@ -210,6 +210,7 @@ namespace mailer
             // lvFoundMsgs
             // 
             this.lvFoundMsgs.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.lvFoundMsgs.FullRowSelect = true;
             this.lvFoundMsgs.HideSelection = false;
             this.lvFoundMsgs.Location = new System.Drawing.Point(0, 74);
             this.lvFoundMsgs.Name = "lvFoundMsgs";

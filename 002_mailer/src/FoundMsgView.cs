@@ -919,7 +919,8 @@ namespace mailer
                 IT = lvFoundMsgs.SelectedItems[i];
                 msgInf = (MsgInfo)IT.Tag;
                 sBuf = Mailer.msgWork.GetBufPrintMessage(ref msgInf);
-                rtbPrint.AppendText(sBuf);
+                // each job prints its own message only
+                rtbPrint.Text = sBuf;
 
                 if (AskPrintDlg)
                 {

@@ -160,7 +160,8 @@ namespace mailer
 			{
 				MsgInfo msgInf = (Zaldebex.MsgInfo)gCurrentFldSet.msgLV.SelectedItems[num].Tag;
 				string msgTxt = msgWork.GetBufPrintMessage( ref msgInf );
-				rtbPrint.AppendText(msgTxt);
+				// each job prints its own message only
+				rtbPrint.Text = msgTxt;
 
 				// The print font is set only when a font name of two or more characters is
 				// configured.
@@ -631,7 +632,7 @@ namespace mailer
 				
 				// lvItem.Index is taken at this point, not cached earlier, because each removal
 				// before it shifts the indices of the items after it.
-				if(MoveCopyMsgFiles(ref fldSetFrom, ref fldSetTo, ref SeldMsg, delPermanet, lvItem.Index, move) == 1)
+				if(MoveCopyMsgFiles(ref fldSetFrom, ref fldSetTo, ref SeldMsg, delPermanet, lvItem.Index, move) == 1 && move)
 				{
 					// MoveCopyMsgFiles removes the moved item from SelectedItems, so the same
 					// index now holds the next selected item; stepping i back and shrinking selcnt

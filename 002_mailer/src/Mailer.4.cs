@@ -431,7 +431,9 @@ private void MsgListView_MouseDown(object sender, System.Windows.Forms.MouseEven
 //==============================================================================
 private void MsgListView_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e) {
 //------------------------------------------------------------------------------
-  LoadDisplaySeldMsg();
+  // the right button's up comes after its context menu closed: no preview, it would mark read again
+  if (e.Button != MouseButtons.Right)
+    LoadDisplaySeldMsg();
 }
 
 //==============================================================================

@@ -28,7 +28,7 @@ namespace mailer
 				foreach (string s in new string[] { "UnreadFldMsg", "SenderName", "SenderMail" }) k.SetValue(s, "");
 				k.SetValue("CompressLevel", 4);
 				k.SetValue("Lang", 0);
-				foreach (string s in new string[] { "transport\\profiles", "MessageFilters", "AftTasks", "Users" }) k.CreateSubKey(s).Close();
+				foreach (string s in new string[] { "transport\\profiles", "transport\\modems", "MessageFilters", "AftTasks", "Users" }) k.CreateSubKey(s).Close();
 			}
 			k.Close();
 			return Mailer.msgWork.FirstRunInit();

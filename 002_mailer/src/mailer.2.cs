@@ -1768,6 +1768,7 @@ namespace mailer
 			this.toolStripCmboxComperssLevel.AutoToolTip = true;
 			this.toolStripCmboxComperssLevel.Name = "toolStripCmboxComperssLevel";
 			this.toolStripCmboxComperssLevel.Size = new System.Drawing.Size(121, 23);
+			this.toolStripCmboxComperssLevel.SelectedIndexChanged += new System.EventHandler(this.toolStripCmboxComperssLevel_SelectedIndexChanged);
 			// 
 			// toolStripBtnProperties
 			// 

@@ -14,9 +14,10 @@ namespace trserver
 {
 	/// <summary>
 	/// Serves transfer sessions on 127.0.0.1. Users come from a config file of lines
-	/// "login password address[,address...]" (an address starting with '!' is disabled). Data lives
-	/// under DataDir\&lt;login&gt;: queue\ (.paq waiting for the user, .hdr preview line, .post
-	/// postponed mark), part\ (files being received from the user) and addresses.
+	/// "login password address[,address...] [rule=e-mail;e-mail,...]" (an address starting with '!' is
+	/// disabled; the access rules and their members come last). Data lives under DataDir\&lt;login&gt;:
+	/// queue\ (.paq waiting for the user, .hdr preview line, .post postponed mark), part\ (files being
+	/// received from the user), addresses and rules (lines "rule=e-mail;e-mail").
 	/// </summary>
 	public class TrServer
 	{
@@ -27,6 +28,7 @@ namespace trserver
 		{
 			public string Login, Pass;
 			public List<string> Addr = new List<string>();
+			public SortedDictionary<string, List<string>> Rules = new SortedDictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 		}
 
 		// One \x05-split frame stream over the socket: 6 ASCII digits of length, then the payload.
@@ -106,6 +108,13 @@ namespace trserver
 				u.Pass = f[1];
 				string af = System.IO.Path.Combine(UserDir(u, ""), "addresses");
 				u.Addr.AddRange(File.Exists(af) ? File.ReadAllLines(af) : f.Length > 2 ? f[2].Split(',') : new string[0]);
+				string rf = System.IO.Path.Combine(UserDir(u, ""), "rules");
+				foreach (string r in File.Exists(rf) ? File.ReadAllLines(rf) : f.Length > 3 ? f[3].Split(',') : new string[0])
+				{
+					int eq = r.IndexOf('=');
+					if (eq != 0 && r.Length > 0)
+						u.Rules[eq < 0 ? r : r.Substring(0, eq)] = new List<string>(eq < 0 ? new string[0] : r.Substring(eq + 1).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+				}
 				users[u.Login] = u;
 			}
 		}
@@ -196,6 +205,8 @@ namespace trserver
 					Transfer(c, u, f, mode);
 				else if (mode == 2 || mode == 3)
 					Reply(c, mode == 2 ? ListQueue(u) : ApplyMarks(u, f[10]));
+				else if (mode >= 4 && mode <= 7)
+					Reply(c, AccessRules(u, mode, mode == 4 ? "" : f[10].Trim()));
 				else if (mode >= 8 && mode <= 11)
 					Reply(c, Addresses(u, mode, f[10].Trim()));
 				else
@@ -495,7 +506,7 @@ namespace trserver
 			}
 		}
 
-		// ------------------------- modes 2, 3, 8-11 -------------------------
+		// ------------------------- modes 2-11 -------------------------
 
 		// Mode 2 records: ID, size, priority, attachments, from, subject, received, postponed.
 		string ListQueue(User u)
@@ -558,6 +569,29 @@ namespace trserver
 				if (mode == 10 && ok) u.Addr.RemoveAll(same);
 				if (mode != 8 && ok) File.WriteAllLines(System.IO.Path.Combine(UserDir(u, ""), "addresses"), u.Addr.ToArray());
 				return (ok ? "1" : "0") + addr;
+			}
+		}
+
+		// 4 every rule, "rule=e-mail;e-mail" lines; 5 one rule, 6 adds and 7 removes the e-mails of a
+		// request "rule=e-mail;e-mail": the rule as it is then, or ERR.
+		string AccessRules(User u, int mode, string req)
+		{
+			lock (lk)
+			{
+				string name = req.Split('=')[0];
+				List<string> m = null;
+				if (mode > 4 && !u.Rules.TryGetValue(name, out m)) return "ERR";
+				string[] arr = mode < 6 ? new string[0] : req.Substring(Math.Min(req.Length, name.Length + 1)).Split(';');
+				if (Array.Exists(arr, a => a.IndexOf('@') < 1 || a.IndexOfAny(new char[] { ' ', ',', '=' }) >= 0)) return "ERR";
+				foreach (string a in arr)
+				{
+					m.RemoveAll(x => string.Compare(x, a, true) == 0);
+					if (mode == 6) m.Add(a);
+				}
+				List<string> l = new List<string>();
+				foreach (KeyValuePair<string, List<string>> r in u.Rules) l.Add(r.Key + "=" + string.Join(";", r.Value.ToArray()));
+				if (mode > 5) File.WriteAllLines(System.IO.Path.Combine(UserDir(u, ""), "rules"), l.ToArray());
+				return mode == 4 ? string.Join("\r\n", l.ToArray()) : name + "=" + string.Join(";", m.ToArray());
 			}
 		}
 

@@ -1,0 +1,304 @@
+// The main window's compose, deliver, print and AFT commands; sessions run against the transfer server stand-in.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using mailer;
+using msgwnd;
+using Xunit;
+using Zaldebex;
+
+public class MailerSendTests : IDisposable
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	static T F<T>(object o, string name) { return (T)o.GetType().GetField(name, All).GetValue(o); }
+	static Control C(Form f, string name) { return f.Controls.Find(name, true)[0]; }
+
+	static Mailer Start(TestEnv env)
+	{
+		// a window left open by a failed test would run its timers on the shared settings
+		foreach (Form f in new List<Form>(Forms())) if (f is Mailer) f.Close();
+		env.Set("", "UnreadFldMsg", "", "CompressLevel", 4, "Lang", 0);
+		Mailer.appRootKey = TestEnv.RootKey;
+		Assert.Equal(1, mailer.Program.InitSettings());
+		Mailer m = new Mailer();
+		m.Show();
+		MailerTests.Pump(500);
+		return m;
+	}
+
+	// Profile name of user at the server port, made the default one
+	static void Profile(TestEnv env, string name, string user, string pass, int port)
+	{
+		env.Set("transport\\profiles", "DefaultProfile", name);
+		env.Set("transport\\profiles\\" + name, "UserName", user, "UserPassw", pass, "DeviceType", 1, "TransfTimeout", 10, "TransfBlockSize", 1000,
+			"AutoConnTimeout", 0, "DoAutoConnect", 0, "TransfSndBlockDelay", 0, "TransfUseCRCcheck", 0,
+			"ServerIP", "127.0.0.1", "ServerName", "", "RasProfileName", "", "TcpPort", port, "UseRas", 0);
+	}
+
+	string dir = Path.Combine(Path.GetTempPath(), "srvsend" + Guid.NewGuid().ToString("N").Substring(0, 8));
+	trserver.TrServer srv;
+
+	// The transfer server stand-in with users alice and bob; its port
+	int Server()
+	{
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(dir + "/users", "alice pa alice@example.com\nbob pb bob@example.com\n");
+		srv = new trserver.TrServer(dir + "/users", dir + "/data");
+		srv.Start(0);
+		return srv.Port;
+	}
+
+	public void Dispose()
+	{
+		if (srv != null) srv.Stop();
+		try { Directory.Delete(dir, true); } catch { }
+	}
+
+	// As DoAftTask gives it to the window: a message to bob
+	static MsgInfo ToBob(string subject, string body)
+	{
+		MsgInfo m = new MsgInfo();
+		m.ID = scutil.UID.GetID(8);
+		m.MsgHdrType = 1;
+		m.fromEmail = "alice@example.com";
+		m.Subject = subject;
+		m.BodyText = body;
+		RcpInf r = new RcpInf();
+		r.Email = "bob@example.com";
+		m.rcpArr.Add(r);
+		return m;
+	}
+
+	static IEnumerable<Form> Forms() { foreach (Form f in Application.OpenForms) yield return f; }
+
+	// The last window of type W opened
+	static W Last<W>() where W : Form
+	{
+		W w = null;
+		foreach (Form f in Forms()) if (f.GetType() == typeof(W)) w = (W)f;
+		return w;
+	}
+
+	// A mail from sender@example.com to the user and other@example.com, CC cc@example.com, stored in the Inbox
+	static void Stored(TestEnv env, int type = 1, string body = "Original text")
+	{
+		MsgInfo m = new MsgInfo();
+		m.ID = scutil.UID.GetID(8);
+		m.MsgHdrType = type;
+		m.fromEmail = "sender@example.com";
+		m.Subject = "Topic";
+		m.BodyText = body;
+		foreach (string a in new string[] { "0test@example.com", "0other@example.com", "1cc@example.com" })
+		{
+			RcpInf r = new RcpInf();
+			r.mode = a[0] - '0';
+			r.Email = a.Substring(1);
+			m.rcpArr.Add(r);
+		}
+		string err = "";
+		Assert.True(env.Msg.CreateMessageForSend(ref m, ref err), err);
+		File.Move(m.fNameFull, env.Inbox + "\\" + m.fName);
+	}
+
+	[Fact]
+	public void ComposeCommandsFromTheList()
+	{
+		using (TestEnv env = new TestEnv())
+		{
+			Stored(env);
+			Stored(env, 3);
+			Mailer m = Start(env);
+			ListView lv = Mailer.gfldSetInbox.msgLV;
+			lv.Items[0].Selected = true;
+
+			F<ToolStripButton>(m, "toolStripBtnReplyAll").PerformClick();
+			MsgNew w = Last<MsgNew>();
+			MailerTests.Pump(200);
+			Assert.Equal("Re: Topic|sender@example.com; other@example.com; |cc@example.com; ", C(w, "tbSubject").Text + "|" + C(w, "rtbTo").Text + "|" + C(w, "rtbCC").Text);
+			w.Close();
+			F<ToolStripButton>(m, "toolStripBtnForward").PerformClick();
+			w = Last<MsgNew>();
+			MailerTests.Pump(200);
+			Assert.Equal("Fw: Topic|", C(w, "tbSubject").Text + "|" + C(w, "rtbTo").Text);
+			w.Close();
+
+			// a reply sent: listed in Outbox, the source marked replied
+			F<ToolStripButton>(m, "toolStripBtnReply").PerformClick();
+			w = Last<MsgNew>();
+			MailerTests.Pump(200);
+			Assert.Equal("sender@example.com; ", C(w, "rtbTo").Text);
+			w.Menu.MenuItems[0].MenuItems[0].PerformClick();
+			Assert.True(w.IsDisposed);
+			Assert.Single(Mailer.gfldSetOutbox.msgLV.Items);
+			Assert.True(((MsgInfo)lv.Items[0].Tag).Replied);
+
+			// open: a mail in the compose window in view mode, another type in the viewer
+			lv.Items[1].Selected = true;
+			F<MenuItem>(m, "ctxMenItOpenMsg").PerformClick();
+			MsgView v = Last<MsgView>();
+			w = Last<MsgNew>();
+			MailerTests.Pump(200);
+			Assert.Equal(5, w.mode);
+			Assert.Equal("Topic|Original text", C(w, "tbSubject").Text + "|" + C(w, "rtbMsgBody").Text);
+			Assert.Equal("Original text", C(v, "rtbMsgBody").Text);
+			Assert.Equal(0, env.Boxes);
+			m.Close();
+		}
+	}
+
+	[Fact]
+	public void DeliveredMailMovesToSentAndReachesTheOtherUser()
+	{
+		int port = Server();
+		using (TestEnv a = new TestEnv())
+		{
+			Profile(a, "srv", "alice", "pa", port);
+			Mailer m = Start(a);
+			F<ToolStripButton>(m, "toolStripBtnNewMessage").PerformClick();
+			MsgNew w = Last<MsgNew>();
+			MailerTests.Pump(200);
+			C(w, "rtbTo").Text = "bob@example.com";
+			C(w, "tbSubject").Text = "Hello bob";
+			w.Menu.MenuItems[0].MenuItems[0].PerformClick();
+			Assert.Single(Mailer.gfldSetOutbox.msgLV.Items);
+
+			F<ToolStripSplitButton>(m, "toolStripSplitBtnDeliverHUB").PerformButtonClick();
+			Assert.Empty(Mailer.gfldSetOutbox.msgLV.Items);
+			Assert.Single(Directory.GetFiles(a.Path("folders\\sent"), "*.msg"));
+			RichTextBox st = F<RichTextBox>(m, "rtextBoxStatus");
+			st.Select(st.Text.IndexOf("Session succesfully completed"), 7);
+			Assert.Equal(Color.Green, st.SelectionColor);
+			Assert.Equal("1", F<TextBox>(m, "tbMsgConfirmed").Text);
+			F<Button>(m, "btnViewConnLog").PerformClick();
+			Assert.Contains("] - Session succesfully completed", F<TextBox>(Last<ConnLog>(), "tbLogText").Text);
+			F<Button>(m, "btnTransfStatClose").PerformClick();
+			Assert.False(F<Panel>(m, "panelTransfStat").Visible);
+			Assert.Equal(0, a.Boxes);
+			m.Close();
+		}
+		using (TestEnv b = new TestEnv())
+		{
+			Profile(b, "srv", "bob", "pb", port);
+			Profile(b, "none", "bob", "pb", 1);
+			Mailer m = Start(b);
+			foreach (ToolStripItem it in F<ToolStripSplitButton>(m, "toolStripSplitBtnDeliverHUB").DropDownItems)
+				if (it.Text.Contains("srv")) it.PerformClick();
+			Assert.Equal("Hello bob", ((MsgInfo)Mailer.gfldSetInbox.msgLV.Items[0].Tag).Subject);
+			Assert.Equal(0, b.Boxes);
+			m.Close();
+		}
+	}
+
+	[Fact]
+	public void AutoConnectStartsASessionAndBreakStopsIt()
+	{
+		int port = Server();
+		using (TestEnv a = new TestEnv())
+		{
+			Profile(a, "srv", "alice", "pa", port);
+			a.Set("transport\\profiles\\srv", "DoAutoConnect", 1, "AutoConnTimeout", 1, "TransfSndBlockDelay", 20);
+			Mailer m = Start(a);
+			byte[] b = new byte[100000];
+			new Random(1).NextBytes(b);
+			string err = "";
+			Assert.Equal(1, m.SendAftMsg(ToBob("Big", Convert.ToBase64String(b)), "", ref err));
+			// a minute since the last session: the timer starts one, Break stops it
+			ConnectProfile p = Mailer.msgWork.ConnProfArr.GetItem(0);
+			p.LastAutoConnect = DateTime.Now.AddMinutes(-2);
+			Button brk = F<Button>(m, "btnBreakConn");
+			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+			t.Interval = 1000;
+			t.Tick += delegate { if (brk.Enabled) { t.Stop(); brk.PerformClick(); } };
+			t.Start();
+			MailerTests.Pump(2500);
+			Assert.False(t.Enabled);
+			Assert.Contains("Session was interrupted by user", F<RichTextBox>(m, "rtextBoxStatus").Text);
+			Assert.Single(Directory.GetFiles(a.Outbox, "*.msg"));
+			Assert.Empty(Directory.GetFiles(a.Path("folders\\sent"), "*.msg"));
+			Assert.True((DateTime.Now - p.LastAutoConnect).TotalSeconds < 10);
+			Assert.Equal(0, a.Boxes);
+			m.Close();
+		}
+	}
+
+	static void On(object o, string method, EventArgs e) { typeof(PrintDocument).GetMethod(method, All).Invoke(o, new object[] { e }); }
+
+	[Fact]
+	public void PrintTakesEachSelectedMessageOnItsOwn()
+	{
+		using (TestEnv env = new TestEnv())
+		{
+			string body = string.Join("\r\n", new string[300]).Replace("\r\n", "\r\nline");
+			Stored(env, 1, body);
+			Stored(env, 1, body);
+			Mailer m = Start(env);
+			ListView lv = Mailer.gfldSetInbox.msgLV;
+			lv.Items[0].Selected = lv.Items[1].Selected = true;
+			F<ToolStripButton>(m, "toolStripBtnPrint").PerformClick();
+			// no printer here: the print dialog, asked for each message until one is printed, is cancelled
+			Assert.Equal(2, env.Boxes);
+			RichTextBox rtb = F<RichTextBox>(m, "rtbPrint");
+			Assert.Contains(((MsgInfo)lv.Items[1].Tag).ID, rtb.Text);
+			Assert.DoesNotContain(((MsgInfo)lv.Items[0].Tag).ID, rtb.Text);
+
+			// the pages of the document, as Print() lays them out
+			PrintDocument doc = F<PrintDocument>(m, "printDocument");
+			int pages = 0;
+			using (Bitmap b = new Bitmap(850, 1100))
+			using (Graphics g = Graphics.FromImage(b))
+			{
+				On(doc, "OnBeginPrint", new PrintEventArgs());
+				PrintPageEventArgs e;
+				do
+				{
+					e = new PrintPageEventArgs(g, new Rectangle(100, 100, 650, 900), new Rectangle(0, 0, 850, 1100), null);
+					On(doc, "OnPrintPage", e);
+					pages++;
+				} while (e.HasMorePages && pages < 20);
+				On(doc, "OnEndPrint", new PrintEventArgs());
+			}
+			Assert.InRange(pages, 3, 10);
+			Assert.Equal(rtb.TextLength, F<int>(m, "m_nFirstChar"));
+			m.Close();
+		}
+	}
+
+	[Fact]
+	public void AftTaskMailsFolderFilesAndAsksForASession()
+	{
+		int port = Server();
+		using (TestEnv a = new TestEnv())
+		{
+			// the listener on: it enables the timer that serves session requests
+			a.Set("", "ListenRadm", 1);
+			a.Set("transport", "RadmTcpPort", MailerTests.FreePort());
+			Profile(a, "srv", "alice", "pa", port);
+			string src = a.Path("aft");
+			Directory.CreateDirectory(src);
+			File.WriteAllText(src + "\\report.txt", "data");
+			File.WriteAllText(src + "\\keep.dat", "other");
+			a.Set("AftTasks\\t1", "Info", "", "FindPath", src, "Subject", "daily", "StartSess", 1, "RunMin", 1, "Enabled", 1,
+				"AttachNameToSubj", 1, "Originator", "alice@example.com", "DirSaveAttaches", "", "DirSaveAsTxt", "",
+				"SaveAllAttaches", 0, "SaveAsTxtToDir", 0, "SaveAttachesToDir", 0, "FltSubject", 0, "FltSenders", 0, "FltRcps", 0);
+			foreach (string k in new string[] { "AttachNames\\*.txt", "Recipients\\bob@example.com", "InAttachNames", "FltSubjects", "FltSenders" })
+				a.Set("AftTasks\\t1\\" + k, "Name", "", "Mode", 0);
+			Mailer m = Start(a);
+			string sent = a.Path("folders\\sent");
+			for (int i = 0; i < 100 && Directory.GetFiles(sent, "*.msg").Length < 1; i++) MailerTests.Pump(200);
+			Assert.False(File.Exists(src + "\\report.txt"));
+			Assert.True(File.Exists(src + "\\keep.dat"));
+			MsgInfo r = new MsgInfo();
+			r.fNameFull = Directory.GetFiles(sent, "*.msg")[0];
+			string hdr = "";
+			Assert.Equal(1, a.Msg.ReadMessage(ref r, ref hdr));
+			Assert.Equal("report.txt daily|report.txt|bob@example.com", r.Subject + "|" + r.bprtArr.GetItem(0).attachName + "|" + r.rcpArr.GetItem(0).Email);
+			Assert.Equal(0, a.Boxes);
+			m.Close();
+		}
+	}
+}
