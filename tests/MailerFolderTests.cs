@@ -95,17 +95,6 @@ public class MailerFolderTests
 		File.Move(m.fNameFull, dir + "\\" + m.fName);
 	}
 
-	// The main window as Main starts it, with the Inbox listed
-	static Mailer Start(TestEnv env)
-	{
-		env.Set("", "UnreadFldMsg", "", "CompressLevel", 4, "Lang", 0);
-		Mailer.appRootKey = TestEnv.RootKey;
-		Assert.Equal(1, mailer.Program.InitSettings());
-		Mailer m = new Mailer();
-		m.Show();
-		MailerTests.Pump(800);
-		return m;
-	}
 
 	static int Files(FldNodeSet s) { return Directory.GetFiles(s.FldMboxPath, "*.msg").Length; }
 	static void Select(FldNodeSet s, params int[] rows)
@@ -132,7 +121,7 @@ public class MailerFolderTests
 		{
 			for (int i = 0; i < 5; i++) Put(env, env.Inbox, "a" + i + "@x.org", "S" + i);
 			Directory.CreateDirectory(env.Path("folders\\Box"));
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			FldNodeSet inbox = Mailer.gfldSetInbox, del = Mailer.gfldSetDeleted;
 			FldNodeSet box = (FldNodeSet)Mailer.fldWork.FindFolder(Mailer.fldWork.FldTreeView.Nodes, "Folders\\Box").Tag;
 			Assert.Equal(5, inbox.msgLV.Items.Count);
@@ -188,7 +177,7 @@ public class MailerFolderTests
 		using (TestEnv env = new TestEnv())
 		{
 			Put(env, env.Inbox, "bob@x.org", "Noon", "a.txt", "b.txt");
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			FldNodeSet inbox = Mailer.gfldSetInbox;
 			TreeNode node = Mailer.fldWork.FindFolder(Mailer.fldWork.FldTreeView.Nodes, inbox.FldMboxPath);
 			Select(inbox, 0);
@@ -234,7 +223,7 @@ public class MailerFolderTests
 	{
 		using (TestEnv env = new TestEnv())
 		{
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			TreeView tv = Mailer.fldWork.FldTreeView;
 			string root = env.Msg.iniSet.FoldersDir;
 			// toolbar on the root, then the context menu on the new folder
@@ -287,7 +276,7 @@ public class MailerFolderTests
 			Put(env, env.Inbox, "b@x.org", "Beta", "f.txt");
 			Put(env, env.Inbox, "a@x.org", "Gamma");
 			Put(env, env.Path("folders\\Box"), "c@x.org", "alpha two");
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			FldNodeSet inbox = Mailer.gfldSetInbox;
 
 			// filter the Inbox by sender, then cancel the filter
@@ -344,7 +333,7 @@ public class MailerFolderTests
 		{
 			Put(env, env.Inbox, "a@x.org", "Alpha");
 			Put(env, env.Inbox, "b@x.org", "Beta");
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			FldNodeSet inbox = Mailer.gfldSetInbox;
 
 			// a new filter from the first message's sender

@@ -18,18 +18,6 @@ public class MailerSendTests : IDisposable
 	static T F<T>(object o, string name) { return (T)o.GetType().GetField(name, All).GetValue(o); }
 	static Control C(Form f, string name) { return f.Controls.Find(name, true)[0]; }
 
-	static Mailer Start(TestEnv env)
-	{
-		// a window left open by a failed test would run its timers on the shared settings
-		foreach (Form f in new List<Form>(Forms())) if (f is Mailer) f.Close();
-		env.Set("", "UnreadFldMsg", "", "CompressLevel", 4, "Lang", 0);
-		Mailer.appRootKey = TestEnv.RootKey;
-		Assert.Equal(1, mailer.Program.InitSettings());
-		Mailer m = new Mailer();
-		m.Show();
-		MailerTests.Pump(500);
-		return m;
-	}
 
 	// Profile name of user at the server port, made the default one
 	static void Profile(TestEnv env, string name, string user, string pass, int port)
@@ -59,20 +47,6 @@ public class MailerSendTests : IDisposable
 		try { Directory.Delete(dir, true); } catch { }
 	}
 
-	// As DoAftTask gives it to the window: a message to bob
-	static MsgInfo ToBob(string subject, string body)
-	{
-		MsgInfo m = new MsgInfo();
-		m.ID = scutil.UID.GetID(8);
-		m.MsgHdrType = 1;
-		m.fromEmail = "alice@example.com";
-		m.Subject = subject;
-		m.BodyText = body;
-		RcpInf r = new RcpInf();
-		r.Email = "bob@example.com";
-		m.rcpArr.Add(r);
-		return m;
-	}
 
 	static IEnumerable<Form> Forms() { foreach (Form f in Application.OpenForms) yield return f; }
 
@@ -112,7 +86,7 @@ public class MailerSendTests : IDisposable
 		{
 			Stored(env);
 			Stored(env, 3);
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			ListView lv = Mailer.gfldSetInbox.msgLV;
 			lv.Items[0].Selected = true;
 
@@ -158,7 +132,7 @@ public class MailerSendTests : IDisposable
 		using (TestEnv a = new TestEnv())
 		{
 			Profile(a, "srv", "alice", "pa", port);
-			Mailer m = Start(a);
+			Mailer m = MailerTests.Start(a);
 			F<ToolStripButton>(m, "toolStripBtnNewMessage").PerformClick();
 			MsgNew w = Last<MsgNew>();
 			MailerTests.Pump(200);
@@ -185,7 +159,7 @@ public class MailerSendTests : IDisposable
 		{
 			Profile(b, "srv", "bob", "pb", port);
 			Profile(b, "none", "bob", "pb", 1);
-			Mailer m = Start(b);
+			Mailer m = MailerTests.Start(b);
 			foreach (ToolStripItem it in F<ToolStripSplitButton>(m, "toolStripSplitBtnDeliverHUB").DropDownItems)
 				if (it.Text.Contains("srv")) it.PerformClick();
 			Assert.Equal("Hello bob", ((MsgInfo)Mailer.gfldSetInbox.msgLV.Items[0].Tag).Subject);
@@ -202,11 +176,11 @@ public class MailerSendTests : IDisposable
 		{
 			Profile(a, "srv", "alice", "pa", port);
 			a.Set("transport\\profiles\\srv", "DoAutoConnect", 1, "AutoConnTimeout", 1, "TransfSndBlockDelay", 20);
-			Mailer m = Start(a);
+			Mailer m = MailerTests.Start(a);
 			byte[] b = new byte[100000];
 			new Random(1).NextBytes(b);
 			string err = "";
-			Assert.Equal(1, m.SendAftMsg(ToBob("Big", Convert.ToBase64String(b)), "", ref err));
+			Assert.Equal(1, m.SendAftMsg(TransportTests.ToBob("Big", Convert.ToBase64String(b)), "", ref err));
 			// a minute since the last session: the timer starts one, Break stops it
 			ConnectProfile p = Mailer.msgWork.ConnProfArr.GetItem(0);
 			p.LastAutoConnect = DateTime.Now.AddMinutes(-2);
@@ -236,7 +210,7 @@ public class MailerSendTests : IDisposable
 			string body = string.Join("\r\n", new string[300]).Replace("\r\n", "\r\nline");
 			Stored(env, 1, body);
 			Stored(env, 1, body);
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			ListView lv = Mailer.gfldSetInbox.msgLV;
 			lv.Items[0].Selected = lv.Items[1].Selected = true;
 			F<ToolStripButton>(m, "toolStripBtnPrint").PerformClick();
@@ -287,7 +261,7 @@ public class MailerSendTests : IDisposable
 				"SaveAllAttaches", 0, "SaveAsTxtToDir", 0, "SaveAttachesToDir", 0, "FltSubject", 0, "FltSenders", 0, "FltRcps", 0);
 			foreach (string k in new string[] { "AttachNames\\*.txt", "Recipients\\bob@example.com", "InAttachNames", "FltSubjects", "FltSenders" })
 				a.Set("AftTasks\\t1\\" + k, "Name", "", "Mode", 0);
-			Mailer m = Start(a);
+			Mailer m = MailerTests.Start(a);
 			string sent = a.Path("folders\\sent");
 			for (int i = 0; i < 100 && Directory.GetFiles(sent, "*.msg").Length < 1; i++) MailerTests.Pump(200);
 			Assert.False(File.Exists(src + "\\report.txt"));

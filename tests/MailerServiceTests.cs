@@ -18,16 +18,6 @@ public class MailerServiceTests
 	static T Opened<T>() where T : Form { return Application.OpenForms.OfType<T>().Last(); }
 	static object Val(string name) { using (RegistryKey k = Registry.LocalMachine.OpenSubKey(TestEnv.RootKey)) return k.GetValue(name); }
 
-	static Mailer Start(TestEnv env)
-	{
-		env.Set("", "UnreadFldMsg", "", "CompressLevel", 4, "Lang", 0);
-		Mailer.appRootKey = TestEnv.RootKey;
-		Assert.Equal(1, mailer.Program.InitSettings());
-		Mailer m = new Mailer();
-		m.Show();
-		MailerTests.Pump(300);
-		return m;
-	}
 
 	// The main window and every window it opened
 	static void CloseAll()
@@ -47,7 +37,7 @@ public class MailerServiceTests
 	{
 		using (TestEnv env = new TestEnv())
 		{
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			PrconfTests.OnDialog<PropertiesDlg>(env, d => { F<TextBox>(d, "txtSenderName").Text = "New Name"; F<TextBox>(d, "txtSenderEmail").Text = "new@example.com";
 				F<Button>(d, "btnOK").PerformClick(); });
 			Click(m, "toolStripBtnProperties");
@@ -77,7 +67,7 @@ public class MailerServiceTests
 			ConnectProfile p = env.Msg.ConnProfArr.GetItem(0);
 			Assert.Equal(1, TransportTests.Deliver(a, p, null));
 			env.Set("AccessRules\\internet", "Info", "old@example.com");
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 
 			Click(m, "toolStripBtnAccess");
 			EmailAccess w = Opened<EmailAccess>();
@@ -132,7 +122,7 @@ public class MailerServiceTests
 		{
 			string cfg = env.Path("client.cfg");
 			File.WriteAllText(cfg, "[CONNECTION_PROFILES]\r\nDefaultProfile=local\r\nSTART_PROFILE\r\nName=local\r\nDeviceType=1\r\nServerIP=127.0.0.1\r\nEND_PROFILE\r\n");
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			OpenFileDialog ofd = F<OpenFileDialog>(m, "openFileDialog");
 			Func<string, object> fd = n => typeof(FileDialog).GetField(n, All).GetValue(ofd);
 			Timer box = F<Timer>(env, "boxTimer"), t = new Timer();
@@ -174,7 +164,7 @@ public class MailerServiceTests
 			env.Msg.WriteMsgOutFile(ref r, "MSG\r\nfrom: <postmaster@example.com>\r\nx-to: test@example.com\r\nsubject: Delivered\r\nMSGTYPE: 11\r\n" +
 				"REPORT-ORIGMSGID: " + o.ID + "\r\nREPORT-TYPE: delivery-status\r\nread: 0", "Your message was delivered");
 			File.Move(r.fNameFull, env.Inbox + "\\" + r.ID + ".msg");
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 
 			Mailer.gfldSetInbox.msgLV.Items[0].Selected = true;
 			m.LoadDisplaySeldMsg();
@@ -203,7 +193,7 @@ public class MailerServiceTests
 	{
 		using (TestEnv env = new TestEnv())
 		{
-			Mailer m = Start(env);
+			Mailer m = MailerTests.Start(env);
 			string f = Path.Combine(env.Dir, "stderr.txt");
 			int save = dup(2), fd = open(f, 0x241, 420);
 			dup2(fd, 2);

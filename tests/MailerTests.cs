@@ -25,6 +25,19 @@ public class MailerTests
 		return p;
 	}
 
+	// The main window as Main starts it; a window left open by a failed test would run its timers on the shared settings
+	internal static Mailer Start(TestEnv env)
+	{
+		foreach (Form f in new System.Collections.Generic.List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms))) if (f is Mailer) f.Close();
+		env.Set("", "UnreadFldMsg", "", "CompressLevel", 4, "Lang", 0);
+		Mailer.appRootKey = TestEnv.RootKey;
+		Assert.Equal(1, mailer.Program.InitSettings());
+		Mailer m = new Mailer();
+		m.Show();
+		Pump(800);
+		return m;
+	}
+
 	// An unread mail in the Inbox, written by the message store itself
 	static void StoreInInbox(TestEnv env, string body)
 	{

@@ -46,7 +46,8 @@ public class TransportTests : IDisposable
 		return p;
 	}
 
-	internal static MsgInfo Send(TestEnv env, string subject, string body)
+	// A mail from alice to bob
+	internal static MsgInfo ToBob(string subject, string body)
 	{
 		MsgInfo m = new MsgInfo();
 		m.ID = scutil.UID.GetID(16);
@@ -57,6 +58,12 @@ public class TransportTests : IDisposable
 		RcpInf r = new RcpInf();
 		r.Email = "bob@example.com";
 		m.rcpArr.Add(r);
+		return m;
+	}
+
+	internal static MsgInfo Send(TestEnv env, string subject, string body)
+	{
+		MsgInfo m = ToBob(subject, body);
 		string err = "";
 		Assert.True(env.Msg.CreateMessageForSend(ref m, ref err), err);
 		Assert.True(env.Msg.CompressMessage(ref m, 6, ref err), err);
