@@ -2,8 +2,7 @@
 //   using (TestEnv env = new TestEnv()) { ... }            Dispose deletes the folder and the registry root
 //   env.RootKey   "SOFTWARE\mailertest" (HKLM) with WorkDir, SenderName, SenderMail, LogLevel 2, and the empty
 //                 keys transport\profiles, MessageFilters, AftTasks, Users
-//   env.Msg       MsgWork with ProgRootKey = RootKey after FirstRunInit; its folder delegates use env.Fld,
-//                 delegAddNewMsgToFolder appends to env.Added
+//   env.Msg       MsgWork with ProgRootKey = RootKey after FirstRunInit; its folder delegates use env.Fld
 //   env.Dir, env.Inbox, env.Outbox   work folder and folders\inbox, folders\outbox (created); env.Path("a\\b")
 //   env.Set("sub\\key", "Name", value, ...)   create a key under RootKey and set values (int = dword)
 //   env.Load()    LoadFilters, LoadAft, LoadProfiles, LoadUsers as Mailer_Load does
@@ -12,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Zaldebex;
@@ -21,7 +21,6 @@ public class TestEnv : IDisposable
 	public const string RootKey = "SOFTWARE\\mailertest";
 	public string Dir, Inbox, Outbox;
 	public MsgWork Msg = new MsgWork();
-	public List<MsgInfo> Added = new List<MsgInfo>();
 	public int Boxes = 0;
 	Dictionary<string, FldNodeSet> flds = new Dictionary<string, FldNodeSet>(StringComparer.OrdinalIgnoreCase);
 	Timer boxTimer = new Timer();
@@ -37,7 +36,7 @@ public class TestEnv : IDisposable
 		boxTimer.Interval = 100;
 		boxTimer.Tick += delegate
 		{
-			foreach (Form f in new List<Form>(CollectForms()))
+			foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
 				if (f.Modal) { Boxes++; f.Close(); }
 		};
 		boxTimer.Start();
@@ -48,14 +47,9 @@ public class TestEnv : IDisposable
 		Directory.CreateDirectory(Inbox);
 		Directory.CreateDirectory(Outbox);
 		Msg.delegGetFolderSet = delegate(ref FldNodeSet f, string p) { f = Fld(p); return 1; };
-		Msg.delegAddNewMsgToFolder = delegate(ref MsgInfo m) { Added.Add(m); };
+		Msg.delegAddNewMsgToFolder = delegate(ref MsgInfo m) { };
 		Msg.delegSetUnComprWnd = delegate(string t, int sz) { };
 		Msg.delegComprProgressWnd = delegate(int n) { };
-	}
-
-	static IEnumerable<Form> CollectForms()
-	{
-		foreach (Form f in Application.OpenForms) yield return f;
 	}
 
 	public string Path(string rel) { return Dir + "\\" + rel; }

@@ -29,7 +29,6 @@ namespace Zaldebex
 
 		public string SrvIP = "127.0.0.1";
 		public int SrvPort = 3302;
-		public int TimeOut = 30;
 
 		private TcpClient client = null;
 		private NetworkStream stream = null;
@@ -52,7 +51,7 @@ namespace Zaldebex
 			{
 				client = new TcpClient();
 				client.Connect(SrvIP, SrvPort);
-				client.ReceiveTimeout = TimeOut * 1000;
+				client.ReceiveTimeout = 30000;
 				stream = client.GetStream();
 				return true;
 			}

@@ -210,14 +210,6 @@ namespace prconf
 			lv.Items.Add(item);
 		}
 
-		private object SelectedTag()
-		{
-			ListView lv = lvArr[tabConf.SelectedIndex];
-			if (lv.SelectedItems.Count < 1)
-				return null;
-			return lv.SelectedItems[0].Tag;
-		}
-
 		private void btnAdd_Click(object sender, System.EventArgs e)
 		{
 			OpenDlg(null);
@@ -225,9 +217,9 @@ namespace prconf
 
 		private void btnEdit_Click(object sender, System.EventArgs e)
 		{
-			object tag = SelectedTag();
-			if (tag != null)
-				OpenDlg(tag);
+			ListView lv = lvArr[tabConf.SelectedIndex];
+			if (lv.SelectedItems.Count > 0)
+				OpenDlg(lv.SelectedItems[0].Tag);
 		}
 
 		/// <summary>
@@ -327,7 +319,9 @@ namespace prconf
 				MsgWork.Mbox("Failed open registry key {0}", keyName);
 				return;
 			}
-			key.DeleteSubKeyTree(lv.SelectedItems[0].Text, false);
+			string err = "";
+			if (!WorkRegistry.DeleteKeySubKeys(ref key, lv.SelectedItems[0].Text, ref err))
+				MsgWork.Mbox("Failed delete registry key {0}, error: {1}", lv.SelectedItems[0].Text, err);
 			key.Close();
 			FillList(n);
 			FireReload(n);

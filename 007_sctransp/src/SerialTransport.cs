@@ -9,7 +9,7 @@ namespace sctransp
 	/// </summary>
 	public class SerialTransport
 	{
-		public SerialPort Port;
+		SerialPort Port;
 		public string RetErr = "";
 
 		public bool Open(string name, int baud, int dataBits, Parity parity, StopBits stopBits, int flowControl)
@@ -20,8 +20,8 @@ namespace sctransp
 				if(Environment.OSVersion.Platform == PlatformID.Unix && name.ToUpper().StartsWith("COM"))
 					name = "/dev/ttyS" + (Convert.ToInt32(name.Substring(3)) - 1);
 				Port = new SerialPort(name, baud > 0 ? baud : 9600, (System.IO.Ports.Parity)(int)parity,
-					dataBits > 0 ? dataBits : 8, (System.IO.Ports.StopBits)Enum.Parse(typeof(System.IO.Ports.StopBits),
-					stopBits == StopBits.Bits1 ? "One" : stopBits == StopBits.Bits2 ? "Two" : "OnePointFive"));
+					dataBits > 0 ? dataBits : 8, stopBits == StopBits.Bits1 ?
+					System.IO.Ports.StopBits.One : stopBits == StopBits.Bits2 ? System.IO.Ports.StopBits.Two : System.IO.Ports.StopBits.OnePointFive);
 				Port.Handshake = flowControl == 1 ? Handshake.RequestToSend : flowControl == 2 ? Handshake.XOnXOff : Handshake.None;
 				Port.ReadTimeout = 10;
 				Port.Open();

@@ -86,8 +86,6 @@ namespace sctransp
 		public TransfInf CurrentRcvInf=new TransfInf();
 
 		object wrLock=new object();
-		byte[] udpBuf=new byte[0];
-		int udpPos;
 		static uint[] crcTab;
 
 		// ------------------------- device and framing -------------------------
@@ -137,10 +135,6 @@ namespace sctransp
 						RetErr=CPort==null ? "COM port not opened" : CPort.RetErr;
 						return(false);
 					}
-				}
-				else if(DeviceType==2)
-				{
-					sockUdp.SendTo(b,0,len,SocketFlags.None,UdpSrvEndPoint);
 				}
 				else
 				{
@@ -202,20 +196,6 @@ namespace sctransp
 							return(-1);
 						}
 						Array.Copy(t,0,b,off,n);
-					}
-					else if(DeviceType==2)
-					{
-						if(udpPos>=udpBuf.Length && sockUdp.Poll(100000,SelectMode.SelectRead))
-						{
-							EndPoint ep=new IPEndPoint(IPAddress.Any,0);
-							byte[] t=new byte[65536];
-							udpBuf=new byte[sockUdp.ReceiveFrom(t,ref ep)];
-							Array.Copy(t,udpBuf,udpBuf.Length);
-							udpPos=0;
-						}
-						n=Math.Min(len-off,udpBuf.Length-udpPos);
-						Array.Copy(udpBuf,udpPos,b,off,n);
-						udpPos+=n;
 					}
 					else if(sockTcp.Poll(100000,SelectMode.SelectRead))
 					{

@@ -1,7 +1,5 @@
 // Stand-in for the Internet Explorer ActiveX control wrapper (AxSHDocVw.AxWebBrowser): shows the body as plain text.
-using System;
 using System.ComponentModel;
-using System.IO;
 using System.Windows.Forms;
 
 namespace AxSHDocVw
@@ -34,12 +32,11 @@ namespace AxSHDocVw
 		}
 
 		/// <summary>
-		/// Loads a local file as the page; any other URL (about:blank) gives an empty page.
+		/// Only about:blank is opened: an empty page.
 		/// </summary>
 		public void Navigate(string URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers)
 		{
-			doc = new mshtml.HTMLDocument(this);
-			if (File.Exists(URL)) doc.body.innerHTML = File.ReadAllText(URL);
+			Text = "";
 		}
 
 		public void BeginInit()

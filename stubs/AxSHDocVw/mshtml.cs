@@ -12,14 +12,13 @@ namespace mshtml
 
 	public interface IHTMLElement
 	{
-		string innerHTML { get; set; }
-		string innerText { get; set; }
+		string innerHTML { set; }
+		string innerText { set; }
 	}
 
 	public class HTMLDocument : IHTMLDocument2, IHTMLElement
 	{
 		private Control view;
-		private string html = "";
 
 		public HTMLDocument(Control v)
 		{
@@ -33,11 +32,9 @@ namespace mshtml
 
 		public string innerHTML
 		{
-			get { return html; }
 			set
 			{
-				html = value ?? "";
-				string t = Regex.Replace(html, @"<(script|style)[^>]*>.*?</\1\s*>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+				string t = Regex.Replace(value ?? "", @"<(script|style)[^>]*>.*?</\1\s*>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 				t = Regex.Replace(t, @"\s*\n\s*", " ");
 				t = Regex.Replace(t, @"<\s*(br|/p|/div|/tr|/h\d|/li)\b[^>]*>", "\r\n", RegexOptions.IgnoreCase);
 				view.Text = WebUtility.HtmlDecode(Regex.Replace(t, "<[^>]*>", ""));
@@ -46,12 +43,7 @@ namespace mshtml
 
 		public string innerText
 		{
-			get { return view.Text; }
-			set
-			{
-				view.Text = value ?? "";
-				html = WebUtility.HtmlEncode(view.Text);
-			}
+			set { view.Text = value ?? ""; }
 		}
 	}
 }

@@ -34,7 +34,6 @@ namespace trserver
 		// One \x05-split frame stream over the socket: 6 ASCII digits of length, then the payload.
 		class Conn
 		{
-			public Socket S;
 			public NetworkStream Ns;
 			object wr = new object();
 
@@ -185,7 +184,6 @@ namespace trserver
 		void Serve(Socket s)
 		{
 			Conn c = new Conn();
-			c.S = s;
 			c.Ns = new NetworkStream(s, true);
 			c.Ns.ReadTimeout = 120000;
 			try
