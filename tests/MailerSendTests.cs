@@ -125,45 +125,88 @@ public class MailerSendTests : IDisposable
 		}
 	}
 
+	// Two mails from alice, one with "Read" and "Importance": bob gets both unread, the first with its
+	// importance; alice's next session brings back the server's report for that one alone
 	[Fact]
 	public void DeliveredMailMovesToSentAndReachesTheOtherUser()
 	{
 		int port = Server();
+		using (TestEnv b = new TestEnv())
 		using (TestEnv a = new TestEnv())
 		{
 			Profile(a, "srv", "alice", "pa", port);
 			Mailer m = MailerTests.Start(a);
-			F<ToolStripButton>(m, "toolStripBtnNewMessage").PerformClick();
-			MsgNew w = Last<MsgNew>();
-			MailerTests.Pump(200);
-			C(w, "rtbTo").Text = "bob@example.com";
-			C(w, "tbSubject").Text = "Hello bob";
-			w.Menu.MenuItems[0].MenuItems[0].PerformClick();
-			Assert.Single(Mailer.gfldSetOutbox.msgLV.Items);
+			foreach (string subj in new string[] { "Hello bob", "No report" })
+			{
+				F<ToolStripButton>(m, "toolStripBtnNewMessage").PerformClick();
+				MsgNew w = Last<MsgNew>();
+				MailerTests.Pump(200);
+				C(w, "rtbTo").Text = "bob@example.com";
+				C(w, "tbSubject").Text = subj;
+				foreach (string btn in subj == "Hello bob" ? new string[] { "toolStripBtnRequestRead", "toolStripBtnHighImportance" } : new string[0])
+					((ToolStripButton)typeof(MsgView).GetField(btn, All).GetValue(w)).PerformClick();
+				w.Menu.MenuItems[0].MenuItems[0].PerformClick();
+			}
+			Assert.Equal(2, Mailer.gfldSetOutbox.msgLV.Items.Count);
 
 			F<ToolStripSplitButton>(m, "toolStripSplitBtnDeliverHUB").PerformButtonClick();
 			Assert.Empty(Mailer.gfldSetOutbox.msgLV.Items);
-			Assert.Single(Directory.GetFiles(a.Path("folders\\sent"), "*.msg"));
+			Assert.Equal(2, Directory.GetFiles(a.Path("folders\\sent"), "*.msg").Length);
 			RichTextBox st = F<RichTextBox>(m, "rtextBoxStatus");
 			st.Select(st.Text.IndexOf("Session succesfully completed"), 7);
 			Assert.Equal(Color.Green, st.SelectionColor);
-			Assert.Equal("1", F<TextBox>(m, "tbMsgConfirmed").Text);
+			Assert.Equal("2", F<TextBox>(m, "tbMsgConfirmed").Text);
 			F<Button>(m, "btnViewConnLog").PerformClick();
 			Assert.Contains("] - Session succesfully completed", F<TextBox>(Last<ConnLog>(), "tbLogText").Text);
 			F<Button>(m, "btnTransfStatClose").PerformClick();
 			Assert.False(F<Panel>(m, "panelTransfStat").Visible);
-			Assert.Equal(0, a.Boxes);
 			m.Close();
-		}
-		using (TestEnv b = new TestEnv())
-		{
+
+			// bob's work folder and profile under the same settings root
+			b.Set("", "WorkDir", b.Dir);
 			Profile(b, "srv", "bob", "pb", port);
 			Profile(b, "none", "bob", "pb", 1);
-			Mailer m = MailerTests.Start(b);
+			m = MailerTests.Start(b);
 			foreach (ToolStripItem it in F<ToolStripSplitButton>(m, "toolStripSplitBtnDeliverHUB").DropDownItems)
 				if (it.Text.Contains("srv")) it.PerformClick();
-			Assert.Equal("Hello bob", ((MsgInfo)Mailer.gfldSetInbox.msgLV.Items[0].Tag).Subject);
+			ListView lv = Mailer.gfldSetInbox.msgLV;
+			TreeNode inbox = Mailer.fldWork.FindFolder(Mailer.fldWork.FldTreeView.Nodes, Mailer.gfldSetInbox.FldMboxPath);
+			Assert.Equal(2, lv.Items.Count);
+			Assert.True(lv.Items[0].Font.Bold && lv.Items[1].Font.Bold);
+			Assert.EndsWith("(2)", inbox.Text);
+			foreach (ListViewItem it in lv.Items)
+				it.Selected = ((MsgInfo)it.Tag).Subject == "Hello bob";
+			m.LoadDisplaySeldMsg();
+			Assert.False(lv.SelectedItems[0].Font.Bold);
+			Assert.EndsWith("(1)", inbox.Text);
+			F<MenuItem>(m, "ctxMenItOpenMsg").PerformClick();
+			MailerTests.Pump(200);
+			Assert.True(C(Last<MsgNew>(), "lblImportHigh").Visible);
+			Assert.True(C(Last<MsgNew>(), "lblRequesRead").Visible);
 			Assert.Equal(0, b.Boxes);
+			Last<MsgNew>().Close();
+			m.Close();
+
+			a.Set("", "WorkDir", a.Dir);
+			Profile(a, "srv", "alice", "pa", port);
+			m = MailerTests.Start(a);
+			F<ToolStripSplitButton>(m, "toolStripSplitBtnDeliverHUB").PerformButtonClick();
+			lv = Mailer.gfldSetInbox.msgLV;
+			Assert.Single(lv.Items);
+			Assert.Equal("Delivered: Hello bob", ((MsgInfo)lv.Items[0].Tag).Subject);
+			lv.Items[0].Selected = true;
+			m.LoadDisplaySeldMsg();
+			F<Button>(m, "btnViewOrigMsgForReport").PerformClick();
+			Assert.Equal("Hello bob", Last<MsgView>().Text);
+			Last<MsgView>().Close();
+
+			Mailer.fldWork.FldTreeView.SelectedNode = Mailer.fldWork.FindFolder(Mailer.fldWork.FldTreeView.Nodes, Mailer.gfldSetSent.FldMboxPath);
+			foreach (ListViewItem it in Mailer.gfldSetSent.msgLV.Items)
+				it.Selected = ((MsgInfo)it.Tag).Subject == "Hello bob";
+			m.LoadDisplaySeldMsg();
+			F<Button>(m, "btnViewReportText").PerformClick();
+			Assert.Contains("\"Hello bob\" was delivered to bob@example.com at", F<TextBox>(Last<ConnLog>(), "tbLogText").Text);
+			Assert.Equal(0, a.Boxes);
 			m.Close();
 		}
 	}

@@ -1,4 +1,4 @@
-// The main window's Service tab: properties, levels, the windows of the other parts, .cfg import, reports, help.
+// The main window's Service tab: properties, levels, the windows of the other parts, .cfg import, help.
 using System;
 using System.IO;
 using System.Linq;
@@ -132,51 +132,6 @@ public class MailerServiceTests
 			Click(m, "toolStripMenItConfig");
 			Assert.Equal("Connection profile \"local\"", F<ToolStripSplitButton>(m, "toolStripSplitBtnDeliverHUB").DropDownItems[0].Text);
 			Assert.Equal("local", Mailer.gDefaultProfile);
-			Assert.Equal(0, env.Boxes);
-			CloseAll();
-		}
-	}
-
-	// A delivery report in the Inbox: "original message" opens the sent mail and files the report body in
-	// it; the sent mail then shows "report text"
-	[Fact]
-	public void ReportOpensOriginalAndShowsItsText()
-	{
-		using (TestEnv env = new TestEnv())
-		{
-			MsgInfo o = new MsgInfo();
-			o.ID = scutil.UID.GetID(16);
-			o.MsgHdrType = 1;
-			o.MsgStatusType = 3;
-			o.fromEmail = "test@example.com";
-			o.Subject = "Original";
-			o.BodyText = "sent text";
-			RcpInf to = new RcpInf();
-			to.Email = "bob@example.com";
-			o.rcpArr.Add(to);
-			string err = "";
-			Assert.True(env.Msg.CreateMessageForSend(ref o, ref err), err);
-			env.Msg.SetMsgByteHdrParam(ref o, 3, "\r\nmsgstatustype: ", -1);
-			Directory.CreateDirectory(env.Path("folders\\sent"));
-			File.Move(o.fNameFull, env.Path("folders\\sent\\" + o.fName));
-			MsgInfo r = new MsgInfo();
-			r.ID = scutil.UID.GetID(16);
-			env.Msg.WriteMsgOutFile(ref r, "MSG\r\nfrom: <postmaster@example.com>\r\nx-to: test@example.com\r\nsubject: Delivered\r\nMSGTYPE: 11\r\n" +
-				"REPORT-ORIGMSGID: " + o.ID + "\r\nREPORT-TYPE: delivery-status\r\nread: 0", "Your message was delivered");
-			File.Move(r.fNameFull, env.Inbox + "\\" + r.ID + ".msg");
-			Mailer m = MailerTests.Start(env);
-
-			Mailer.gfldSetInbox.msgLV.Items[0].Selected = true;
-			m.LoadDisplaySeldMsg();
-			Assert.True(F<Button>(m, "btnViewOrigMsgForReport").Visible);
-			F<Button>(m, "btnViewOrigMsgForReport").PerformClick();
-			Assert.Equal("Original", Opened<msgwnd.MsgView>().Text);
-
-			Mailer.fldWork.FldTreeView.SelectedNode = Mailer.fldWork.FindFolder(Mailer.fldWork.FldTreeView.Nodes, Mailer.gfldSetSent.FldMboxPath);
-			Mailer.gfldSetSent.msgLV.Items[0].Selected = true;
-			m.LoadDisplaySeldMsg();
-			F<Button>(m, "btnViewReportText").PerformClick();
-			Assert.Contains("Your message was delivered", Opened<ConnLog>().tbLogText.Text);
 			Assert.Equal(0, env.Boxes);
 			CloseAll();
 		}

@@ -811,6 +811,7 @@ namespace Zaldebex
             }
 
             body += string.Format("MSGTYPE: {0}\r\nMSGSTATUSTYPE: {1}\r\n", msgInf.MsgHdrType, msgInf.MsgStatusType);
+            body += string.Format("PRIORITY: {0}\r\nREQUESTRAED: {1}\r\n", msgInf.Priority, msgInf.RequestRead ? 1 : 0);
                 
                 
             // This is a second, local-format timestamp such as "03.06.2024 14:05". The invariant

@@ -16,13 +16,15 @@ namespace trserver
 	/// Serves transfer sessions on 127.0.0.1. Users come from a config file of lines
 	/// "login password address[,address...] [rule=e-mail;e-mail,...]" (an address starting with '!' is
 	/// disabled; the access rules and their members come last). Data lives under DataDir\&lt;login&gt;:
-	/// queue\ (.paq waiting for the user, .hdr preview line, .post postponed mark), part\ (files being
-	/// received from the user), addresses and rules (lines "rule=e-mail;e-mail").
+	/// queue\ (.paq waiting for the user, .hdr preview line, .post postponed mark, .rep the report asked
+	/// for), part\ (files being received from the user), addresses and rules (lines "rule=e-mail;e-mail").
 	/// </summary>
 	public class TrServer
 	{
 		[DllImport("exutil.dll")]
 		static extern int DecompressToDirPaq(string archfname, string dst_dir, int getProgress);
+		[DllImport("exutil.dll")]
+		static extern int CompressFromDirPaq(string src_dir, string fname_templ, string dstfname, int level, int getProgress);
 
 		class User
 		{
@@ -255,7 +257,7 @@ namespace trserver
 				{
 					string[] e = it.Split('\u0002');
 					if (e.Length < 3 || !PlainName(e[0])) continue;
-					if (e[2] == "1") RemoveQueued(queue, e[0]);
+					if (e[2] == "1") Handed(u, queue, e[0]);
 					else offs[e[0]] = Int(e[1], 0, int.MaxValue);
 				}
 				foreach (string it in Items(mode == 1 ? f[10] : ""))
@@ -351,7 +353,7 @@ namespace trserver
 					lock (lk)
 					{
 						foreach (string nm in Items(a[1]))
-							if (outItems.Exists(x => x.Name == nm)) RemoveQueued(queue, nm);
+							if (outItems.Exists(x => x.Name == nm)) Handed(u, queue, nm);
 						foreach (Item i in inItems)
 						{
 							if (Array.IndexOf(i.Bad, 1) < 0)
@@ -445,13 +447,14 @@ namespace trserver
 
 		static void RemoveQueued(string queue, string name)
 		{
-			foreach (string x in new string[] { "", ".hdr", ".post" })
+			foreach (string x in new string[] { "", ".hdr", ".post", ".rep" })
 				File.Delete(System.IO.Path.Combine(queue, name + x));
 		}
 
 		/// <summary>
-		/// A whole file from a user: unpacked with exutil to read the message header, then queued
-		/// for every user with an enabled address named in an x-to line.
+		/// A whole file from a user: unpacked with exutil to read the message header, then repacked
+		/// as new mail (read: 0) and queued for every user with an enabled address named in an x-to
+		/// line, with a .rep note when the sender asked for a report.
 		/// </summary>
 		void Deliver(User from, Item i)
 		{
@@ -459,14 +462,20 @@ namespace trserver
 			string tmp = System.IO.Path.Combine(DataDir, "tmp" + Guid.NewGuid().ToString("N"));
 			try
 			{
-				string hdr = null;
+				string hdr = null, msg = null;
+				byte[] rest = null;
 				if (DecompressToDirPaq(i.Path, tmp, 0) == 1)
 					foreach (string m in Directory.GetFiles(tmp, "*.msg"))
 					{
 						byte[] b = File.ReadAllBytes(m);
 						int len;
 						if (b.Length > 9 && int.TryParse(Encoding.ASCII.GetString(b, 0, 9), out len) && len <= b.Length - 9)
+						{
 							hdr = Encoding.UTF8.GetString(b, 9, len);
+							msg = System.IO.Path.GetFileName(m);
+							rest = new byte[b.Length - 9 - len];
+							Array.Copy(b, 9 + len, rest, 0, rest.Length);
+						}
 					}
 				if (hdr == null)
 				{
@@ -475,33 +484,98 @@ namespace trserver
 					File.Copy(i.Path, System.IO.Path.Combine(System.IO.Path.Combine(DataDir, "bad"), i.Name), true);
 					return;
 				}
-				List<string> rcp = new List<string>(), att = new List<string>();
+				List<string> rcp = new List<string>(), att = new List<string>(), lines = new List<string>();
 				string sender = "", subj = "", prio = "0";
+				bool report = false;
 				foreach (string ln in hdr.Split('\n'))
 				{
 					string l = ln.TrimEnd('\r'), k = l.Split(':')[0].ToLower(), v = l.Substring(Math.Min(l.Length, k.Length + 1)).Trim();
+					lines.Add(k == "read" ? "read: 0" : l);
 					if (k == "x-to") rcp.Add(v);
 					else if (k == "from") sender = v;
 					else if (k == "subject") subj = v;
 					else if (k == "priority") prio = v;
+					else if (k == "requestraed") report = v == "1";
 					else if (k == "attach" && v.Split(';').Length > 1) att.Add(v.Split(';')[1]);
 				}
-				string inf = string.Join("\u0002", new string[] { new FileInfo(i.Path).Length.ToString(), prio, string.Join(";", att.ToArray()),
-					sender, subj, DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture) });
+				if (!Pack(tmp, msg, string.Join("\r\n", lines.ToArray()), rest, i.Path)) return;
 				foreach (User u in users.Values)
-					if (u.Addr.Exists(a => rcp.Exists(r => string.Compare(r, a, true) == 0)))
-					{
-						string q = System.IO.Path.Combine(UserDir(u, "queue"), i.Name);
-						File.Copy(i.Path, q, true);
-						File.WriteAllText(q + ".hdr", inf);
-						Console.WriteLine("Message <{0}> from <{1}> queued for <{2}>", i.Name, from.Login, u.Login);
-					}
+				{
+					List<string> mine = u.Addr.FindAll(a => rcp.Exists(r => string.Compare(r, a, true) == 0));
+					if (mine.Count < 1) continue;
+					string q = Queue(u, i.Name, i.Path, prio, string.Join(";", att.ToArray()), sender, subj);
+					// the report goes to the sender's login: its address, the original's ID and subject, and the addresses reached
+					if (report)
+						File.WriteAllLines(q + ".rep", new string[] { from.Login, sender.Substring(sender.LastIndexOf('<') + 1).TrimEnd('>'),
+							System.IO.Path.GetFileNameWithoutExtension(msg), subj, string.Join(", ", mine.ToArray()) });
+					Console.WriteLine("Message <{0}> from <{1}> queued for <{2}>", i.Name, from.Login, u.Login);
+				}
 			}
 			finally
 			{
 				File.Delete(i.Path);
 				if (Directory.Exists(tmp)) Directory.Delete(tmp, true);
 			}
+		}
+
+		// A file with its header line for mode 2 put in u's queue; the queued path.
+		string Queue(User u, string name, string src, string prio, string att, string sender, string subj)
+		{
+			string q = System.IO.Path.Combine(UserDir(u, "queue"), name);
+			File.Copy(src, q, true);
+			File.WriteAllText(q + ".hdr", string.Join("\u0002", new string[] { new FileInfo(q).Length.ToString(), prio, att,
+				sender, subj, DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture) }));
+			return q;
+		}
+
+		// A message file (9-digit header length, header, the blocks that follow) packed as the client packs it.
+		static bool Pack(string dir, string name, string hdr, byte[] rest, string dst)
+		{
+			byte[] h = Encoding.UTF8.GetBytes(hdr), n = Encoding.ASCII.GetBytes(h.Length.ToString("000000000"));
+			Directory.CreateDirectory(dir);
+			using (FileStream fs = File.Create(System.IO.Path.Combine(dir, name)))
+			{
+				fs.Write(n, 0, n.Length);
+				fs.Write(h, 0, h.Length);
+				fs.Write(rest, 0, rest.Length);
+			}
+			return CompressFromDirPaq(dir, name, dst, 6, 0) == 1;
+		}
+
+		/// <summary>
+		/// A queued file that u now holds leaves the queue; when its sender asked for a report
+		/// (.rep), a delivery report (MSGTYPE 11) is queued for the sender.
+		/// </summary>
+		void Handed(User u, string queue, string name)
+		{
+			string rf = System.IO.Path.Combine(queue, name + ".rep");
+			string[] r = File.Exists(rf) ? File.ReadAllLines(rf) : new string[0];
+			User s;
+			if (r.Length > 4 && users.TryGetValue(r[0], out s))
+			{
+				string id = Guid.NewGuid().ToString("N").Substring(0, 16), tmp = System.IO.Path.Combine(DataDir, "tmp" + id);
+				string from = r[4].Split(',')[0], subj = "Delivered: " + r[3];
+				byte[] body = Encoding.UTF8.GetBytes(string.Format("Your message <{0}> \"{1}\" was delivered to {2} at {3}", r[2], r[3], r[4],
+					DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture)));
+				byte[] rest = new byte[9 + body.Length];
+				Encoding.ASCII.GetBytes(body.Length.ToString("000000000"), 0, 9, rest, 0);
+				Array.Copy(body, 0, rest, 9, body.Length);
+				string hdr = string.Format("MSG\r\nfrom: <{0}>\r\nx-to: {1}\r\nto: <{1}>\r\nsubject: {2}\r\ndate: {3}\r\nMSGTYPE: 11\r\nMSGSTATUSTYPE: 1\r\n" +
+					"REPORT-ORIGMSGID: {4}\r\nREPORT-TYPE: delivery-status\r\nSIZECOMPRESSED:          \r\nread: 0", from, r[1], subj, DateTime.UtcNow.ToString("r"), r[2]);
+				try
+				{
+					if (Pack(tmp, id + ".msg", hdr, rest, System.IO.Path.Combine(tmp, id + ".paq")))
+					{
+						Queue(s, id + ".paq", System.IO.Path.Combine(tmp, id + ".paq"), "0", "", from, subj);
+						Console.WriteLine("Report <{0}> on <{1}> queued for <{2}>", id, r[2], s.Login);
+					}
+				}
+				finally
+				{
+					Directory.Delete(tmp, true);
+				}
+			}
+			RemoveQueued(queue, name);
 		}
 
 		// ------------------------- modes 2-11 -------------------------
