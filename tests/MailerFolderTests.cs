@@ -26,7 +26,7 @@ public class MailerFolderTests
 	}
 
 	// Runs acts on the next new modal windows in turn; the env's box closer waits meanwhile
-	static void Answer(TestEnv env, params Action<Form>[] acts)
+	internal static void Answer(TestEnv env, params Action<Form>[] acts)
 	{
 		Timer box = F<Timer>(env, "boxTimer");
 		box.Stop();
@@ -296,6 +296,12 @@ public class MailerFolderTests
 				typeof(FoundMsgView).GetMethod("lvFoundMsgs_ColumnClick", All).Invoke(v, new object[] { lv, new ColumnClickEventArgs(c) });
 			// sorted by the last column clicked, the folder: Box before Inbox
 			Assert.Equal("alpha two", ((MsgInfo)lv.Items[0].Tag).Subject);
+			lv.Items[0].Selected = true;
+			string[] before = MailerSendTests.Pdfs();
+			Answer(env, MailerSendTests.Ok);
+			Click(v, "toolStripBtnPrint");
+			Assert.Contains("alpha two", MailerSendTests.Printed(before, 1)[0]);
+			lv.Items[0].Selected = false;
 			lv.Items[1].Selected = true;
 			foreach (Form f in new List<Form>(Forms())) if (f is msgwnd.MsgNew) f.Close();
 			Click(v, "toolStripBtnOpen");

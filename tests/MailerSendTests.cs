@@ -2,8 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Printing;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using mailer;
@@ -243,44 +244,55 @@ public class MailerSendTests : IDisposable
 		}
 	}
 
-	static void On(object o, string method, EventArgs e) { typeof(PrintDocument).GetMethod(method, All).Invoke(o, new object[] { e }); }
+	// The print dialog answered with OK
+	internal static readonly Action<Form> Ok = f => ((IButtonControl)f.AcceptButton).PerformClick();
 
+	// The PDF printer's files (cups-pdf writes each job to ~/PDF)
+	internal static string[] Pdfs()
+	{
+		string d = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+		return Directory.Exists(d) ? Directory.GetFiles(d, "*.pdf") : new string[0];
+	}
+
+	// The text of the count PDFs printed since before, once pdftotext reads them all
+	internal static List<string> Printed(string[] before, int count)
+	{
+		List<string> texts = new List<string>();
+		for (int n = 0; n < 120 && texts.Count < count; n++)
+		{
+			MailerTests.Pump(500);
+			texts.Clear();
+			foreach (string f in Pdfs())
+			{
+				if (Array.IndexOf(before, f) >= 0) continue;
+				Process p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + f + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+				string t = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				if (p.ExitCode == 0 && t.Trim().Length > 0) texts.Add(t);
+			}
+		}
+		Assert.Equal(count, texts.Count);
+		return texts;
+	}
+
+	// Two selected mails, the print dialog answered once with OK: a job each, every page of it
 	[Fact]
 	public void PrintTakesEachSelectedMessageOnItsOwn()
 	{
 		using (TestEnv env = new TestEnv())
 		{
-			string body = string.Join("\r\n", new string[300]).Replace("\r\n", "\r\nline");
-			Stored(env, 1, body);
-			Stored(env, 1, body);
+			foreach (string w in new string[] { "alpha", "beta" })
+				Stored(env, 1, string.Join("\r\n", Enumerable.Range(1, 150).Select(n => w + " line " + n)));
 			Mailer m = MailerTests.Start(env);
 			ListView lv = Mailer.gfldSetInbox.msgLV;
 			lv.Items[0].Selected = lv.Items[1].Selected = true;
+			string[] before = Pdfs();
+			MailerFolderTests.Answer(env, Ok);
 			F<ToolStripButton>(m, "toolStripBtnPrint").PerformClick();
-			// no printer here: the print dialog, asked for each message until one is printed, is cancelled
-			Assert.Equal(2, env.Boxes);
-			RichTextBox rtb = F<RichTextBox>(m, "rtbPrint");
-			Assert.Contains(((MsgInfo)lv.Items[1].Tag).ID, rtb.Text);
-			Assert.DoesNotContain(((MsgInfo)lv.Items[0].Tag).ID, rtb.Text);
-
-			// the pages of the document, as Print() lays them out
-			PrintDocument doc = F<PrintDocument>(m, "printDocument");
-			int pages = 0;
-			using (Bitmap b = new Bitmap(850, 1100))
-			using (Graphics g = Graphics.FromImage(b))
-			{
-				On(doc, "OnBeginPrint", new PrintEventArgs());
-				PrintPageEventArgs e;
-				do
-				{
-					e = new PrintPageEventArgs(g, new Rectangle(100, 100, 650, 900), new Rectangle(0, 0, 850, 1100), null);
-					On(doc, "OnPrintPage", e);
-					pages++;
-				} while (e.HasMorePages && pages < 20);
-				On(doc, "OnEndPrint", new PrintEventArgs());
-			}
-			Assert.InRange(pages, 3, 10);
-			Assert.Equal(rtb.TextLength, F<int>(m, "m_nFirstChar"));
+			List<string> t = Printed(before, 2);
+			foreach (string w in new string[] { "alpha", "beta" })
+				Assert.Single(t, x => x.Contains("Topic") && x.Contains(w + " line 150") && x.Split(new string[] { " line " }, StringSplitOptions.None).Length == 151);
+			Assert.Equal(0, env.Boxes);
 			m.Close();
 		}
 	}

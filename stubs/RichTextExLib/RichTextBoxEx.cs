@@ -21,7 +21,12 @@ namespace RichTextExLib
 			if (charFrom >= charTo) return charTo;
 			if (fmt == null) fmt = new StringFormat(StringFormatFlags.LineLimit);
 			string part = txt.Substring(charFrom, charTo - charFrom);
-			RectangleF rc = e.MarginBounds;
+			// laid out in points from the bounds' 1/100 inch: Mono's printer graphics draws its default
+			// unit larger than it measures it, and drops what falls below the page
+			GraphicsUnit unit = e.Graphics.PageUnit;
+			e.Graphics.PageUnit = GraphicsUnit.Point;
+			Rectangle m = e.MarginBounds;
+			RectangleF rc = new RectangleF(m.X * 0.72f, m.Y * 0.72f, m.Width * 0.72f, m.Height * 0.72f);
 			int chars, lines;
 			e.Graphics.MeasureString(part, Font, rc.Size, fmt, out chars, out lines);
 			// a page always takes at least one character, so printing ends
@@ -29,6 +34,7 @@ namespace RichTextExLib
 			if (!measureOnly)
 				using (Brush br = new SolidBrush(ForeColor))
 					e.Graphics.DrawString(part.Substring(0, chars), Font, br, rc, fmt);
+			e.Graphics.PageUnit = unit;
 			return charFrom + chars;
 		}
 
