@@ -317,8 +317,14 @@ public class MailerSendTests : IDisposable
 			foreach (string k in new string[] { "AttachNames\\*.txt", "Recipients\\bob@example.com", "InAttachNames", "FltSubjects", "FltSenders" })
 				a.Set("AftTasks\\t1\\" + k, "Name", "", "Mode", 0);
 			Mailer m = MailerTests.Start(a);
+			// the compressor's progress reaches the window's bar: on the window's thread only
+			List<int> threads = new List<int>();
+			MsgWork.ComprProgressWnd bar = Mailer.msgWork.delegComprProgressWnd;
+			Mailer.msgWork.delegComprProgressWnd = n => { threads.Add(System.Threading.Thread.CurrentThread.ManagedThreadId); bar(n); };
 			string sent = a.Path("folders\\sent");
 			for (int i = 0; i < 100 && Directory.GetFiles(sent, "*.msg").Length < 1; i++) MailerTests.Pump(200);
+			Assert.NotEmpty(threads);
+			Assert.All(threads, t => Assert.Equal(System.Threading.Thread.CurrentThread.ManagedThreadId, t));
 			Assert.False(File.Exists(src + "\\report.txt"));
 			Assert.True(File.Exists(src + "\\keep.dat"));
 			MsgInfo r = new MsgInfo();

@@ -246,13 +246,14 @@ public class PrconfTests
 			Assert.Single(sent);
 			Assert.Equal("r1.out", sent[0].bprtArr.GetItem(0).attachName);
 			Assert.Equal(new string[] { "r2.txt" }, Array.ConvertAll(Directory.GetFiles(outDir), Path.GetFileName));
-			// Import: a matching incoming message is saved as text, and its attachment named in the import list
-			MsgInfo m = Mail(env, "ship@sea.net", "test@example.com", "a.rep", "b.out");
+			// Import: a matching incoming message is saved as text, and its attachment named in the import list, after one it skips
+			MsgInfo m = Mail(env, "ship@sea.net", "test@example.com", "b.out", "a.rep");
 			env.Msg.CheckAFTtaskForImport(ref m, m.ID, m.fNameFull);
 			string[] saved = Directory.GetFiles(txtDir);
 			Assert.Single(saved);
 			Assert.Contains("Pos 10N", File.ReadAllText(saved[0]));
 			Assert.Equal(new string[] { "a.rep" }, Array.ConvertAll(Directory.GetFiles(attDir), Path.GetFileName));
+			Assert.Equal(File.ReadAllBytes(env.Path("a.rep")), File.ReadAllBytes(Path.Combine(attDir, "a.rep")));
 			w.lvArr[3].Items[0].Selected = true;
 			OnDialog<AftTask>(env, d => { F<TextBox>(d, "tbName").Text = "t2"; Ok(d, "btnOK_MouseDown"); });
 			w.btnEdit.PerformClick();

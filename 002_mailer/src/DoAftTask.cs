@@ -168,6 +168,8 @@ namespace mailer
                 }
 
                 System.Threading.Thread.Sleep(100);
+                // a running pass sends through this (the window's) thread
+                System.Windows.Forms.Application.DoEvents();
             }
 
         }

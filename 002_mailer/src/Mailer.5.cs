@@ -241,6 +241,8 @@ namespace mailer
 		public int SendAftMsg(MsgInfo msgInf, string UID, ref string err)
 			{
 			string Err="";
+			// an AFT task's thread: the window's work runs on the window's thread
+			if (InvokeRequired) { int r = (int)Invoke (new Func<int> (() => SendAftMsg (msgInf, UID, ref Err))); err = Err; return r; }
 			if (!msgWork.CreateMessageForSend (ref msgInf, ref Err))
 				{
 				err=Err;

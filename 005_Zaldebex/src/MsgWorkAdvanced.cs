@@ -163,8 +163,8 @@ namespace Zaldebex
                         msgInf.ID), 1);
                 return 0;
             }
-            // Blocks are read in order for every attachment, even ones that are skipped, so the
-            // stream stays aligned with bprtArr. Here aCounter always equals bCounter.
+            // Every attachment's block is read and the next block fetched, a skipped attachment's
+            // too, so the stream stays aligned with bprtArr. Here aCounter always equals bCounter.
             for (bCounter = 0; bCounter < fcnt; bCounter++)
             {
                 byte[] bytes = new byte[bsize];
@@ -172,8 +172,7 @@ namespace Zaldebex
                 readLen = fs.Read(bytes, 0, bsize);
                 if (!saveAll && !msgInf.bprtArr.GetItem(aCounter).doSave)
                 {
-                    aCounter++;
-                    continue;
+                    goto NextBlock;
                 }
                 ///// CREATE FILE
                 // full name
@@ -203,6 +202,7 @@ namespace Zaldebex
                     ULog.PutLog(String.Format("Failed save attachment <{0}> of message ID <{1}>, error: <{2}>",
                         msgInf.bprtArr.GetItem(aCounter).attachName, msgInf.ID, er.Message), 1);
                 }
+            NextBlock:
                 // No block is fetched after the last attachment, so a message without a trailing
                 // block does not fail.
                 if (bCounter == (fcnt - 1)) break;
