@@ -166,6 +166,23 @@ public class MailerFolderTests
 			Answer(env, Yes);
 			Click(m, "ctxMenItDeleteMsg");
 			Assert.Equal(0, Files(del));
+
+			// a copy in Box deleted, then its original: the overwritten file keeps one record in Deleted
+			string id = ((MsgInfo)inbox.msgLV.Items[0].Tag).ID;
+			Show(box);
+			foreach (ListViewItem it in box.msgLV.Items) it.Selected = ((MsgInfo)it.Tag).ID == id;
+			Answer(env, Yes);
+			Click(m, "toolStripBtnDelete");
+			Show(inbox);
+			Select(inbox, 0);
+			Answer(env, Yes, Yes);
+			Click(m, "toolStripBtnDelete");
+			Show(del);
+			Assert.Equal(1, Files(del));
+			Assert.Single(del.msgLV.Items);
+			XMLmsgList list = new XMLmsgList();
+			list.ReadXml(del.FldMboxPath + "\\msglist.xml");
+			Assert.Equal(1, list.message.Count);
 			m.Close();
 			Assert.Equal(0, env.Boxes);
 		}

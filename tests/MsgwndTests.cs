@@ -140,27 +140,39 @@ public class MsgwndTests
 		}
 	}
 
+	// The main window's Drafts, shown once: a draft saved from New joins its list at once; opened from
+	// there and sent, it leaves the list and the Outbox lists it
 	[Fact]
 	public void DraftOpenedFromDraftsLeavesThemWhenSent()
 	{
 		using (TestEnv env = new TestEnv())
 		{
-			var sent = new List<MsgInfo>();
-			MsgNew w = Compose(env, new MsgInfo(), 0, env.Inbox, sent);
+			mailer.Mailer m = MailerTests.Start(env);
+			Zaldebex.FldNodeSet drafts = mailer.Mailer.gfldSetDrafts;
+			mailer.Mailer.fldWork.FldTreeView.SelectedNode = mailer.Mailer.fldWork.FindFolder(mailer.Mailer.fldWork.FldTreeView.Nodes, drafts.FldMboxPath);
+			Func<string, object> field = n => typeof(mailer.Mailer).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m);
+			((ToolStripButton)field("toolStripBtnNewMessage")).PerformClick();
+			MsgNew w = (MsgNew)Application.OpenForms[Application.OpenForms.Count - 1];
+			MailerTests.Pump(200);
 			C(w, "rtbTo").Text = "bob@example.com";
 			C(w, "tbSubject").Text = "Draft";
 			w.Menu.MenuItems[0].MenuItems[2].PerformClick();
 			w.Close();
-			string drafts = env.Msg.iniSet.FoldersDir + "\\drafts";
-			string[] files = Directory.GetFiles(drafts, "*.msg");
-			Assert.Single(files);
-			MsgInfo d = env.Fld(drafts).msgArrLoaded.GetItem(0);
-			w = Compose(env, d, 5, drafts, sent);
+			Assert.Single(Directory.GetFiles(drafts.FldMboxPath, "*.msg"));
+			Assert.Single(drafts.msgLV.Items);
+			MsgInfo d = (MsgInfo)drafts.msgLV.Items[0].Tag;
+			drafts.msgLV.Items[0].Selected = true;
+			((MenuItem)field("ctxMenItOpenMsg")).PerformClick();
+			w = (MsgNew)Application.OpenForms[Application.OpenForms.Count - 1];
+			MailerTests.Pump(200);
 			Assert.Equal("Draft", C(w, "tbSubject").Text);
 			Send(w);
-			Assert.Equal(d.ID, sent[0].ID);
-			Assert.Empty(Directory.GetFiles(drafts, "*.msg"));
-			Assert.True(File.Exists(env.Outbox + "\\" + d.ID + ".msg"));
+			Assert.Empty(Directory.GetFiles(drafts.FldMboxPath, "*.msg"));
+			Assert.Empty(drafts.msgLV.Items);
+			Assert.Equal(0, drafts.msgArrLoaded.GetCount());
+			Assert.Equal(d.ID, ((MsgInfo)mailer.Mailer.gfldSetOutbox.msgLV.Items[0].Tag).ID);
+			Assert.Equal(0, env.Boxes);
+			m.Close();
 		}
 	}
 

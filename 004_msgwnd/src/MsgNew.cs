@@ -255,6 +255,14 @@ namespace msgwnd
                 MsgInfo d = new MsgInfo(msgInf);
                 d.fNameFull = draftPath;
                 msgWork.DeleteMsgFromFolder(ref d);
+                // and from the main window's Drafts, as its delete takes a listed message
+                Zaldebex.FldNodeSet fs = new Zaldebex.FldNodeSet();
+                if (msgWork.delegGetFolderSet(ref fs, DraftsDir) == 1)
+                {
+                    msgWork.RemoveMsgItemByIDFromAll(ref d, ref fs);
+                    foreach (ListViewItem it in fs.msgLV.Items)
+                        if (String.Compare(((MsgInfo)it.Tag).ID, d.ID, true) == 0) { it.Remove(); break; }
+                }
             }
             Close();
         }
@@ -272,11 +280,17 @@ namespace msgwnd
                 return;
             }
             Directory.CreateDirectory(DraftsDir);
+            bool listed = draftPath != null;
             draftPath = DraftsDir + "\\" + msgInf.fName;
             File.Copy(msgInf.fNameFull, draftPath, true);
             File.Delete(msgInf.fNameFull);
             msgInf.fNameFull = draftPath;
             msgWork.AddMsgRecXmlList(ref msgInf, DraftsDir);
+            // a new draft joins the main window's Drafts: its set read again with it, then its view
+            Zaldebex.FldNodeSet fs = new Zaldebex.FldNodeSet();
+            if (listed || msgWork.delegGetFolderSet(ref fs, DraftsDir) != 1) return;
+            msgWork.ReadFldMessagesList_1(ref fs);
+            msgWork.delegAddNewMsgToFolder(ref msgInf);
         }
 
         private void SelRcps(object sender, EventArgs e)

@@ -863,8 +863,9 @@ namespace Zaldebex
         {
             // Full file TO name
             string fullnewmsgname = String.Format("{0}\\{1}", fldSetTo.FldMboxPath, msgInf.fName);
-            // Declining the overwrite returns -1 before anything is copied. If the delete fails,
-            // Copy with overwrite still replaces the file, but Move would throw.
+            // Declining the overwrite returns -1 before anything is copied. Accepting it drops the
+            // old file's record from the target too, so the target keeps one record for the file.
+            // If the delete fails, Copy with overwrite still replaces the file, but Move would throw.
             if (System.IO.File.Exists(fullnewmsgname))
             {
                 if (MessageBox.Show(string.Format("File <{0}> already exist. Overwrite?", fullnewmsgname),
@@ -875,6 +876,7 @@ namespace Zaldebex
                     ULog.PutLog(String.Format("Failed delete message file <{0}>, error: <{1}>",
                         fullnewmsgname, Err), 1);
                 }
+                RemoveMsgItemByIDFromAll(ref msgInfNew, ref fldSetTo);
             }
             // The new full name is set before the copy, so msgInfNew points to the target path
             // even when the copy fails and -2 is returned.
