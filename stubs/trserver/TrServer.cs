@@ -555,11 +555,9 @@ namespace trserver
 			{
 				string id = Guid.NewGuid().ToString("N").Substring(0, 16), tmp = System.IO.Path.Combine(DataDir, "tmp" + id);
 				string from = r[4].Split(',')[0], subj = "Delivered: " + r[3];
-				byte[] body = Encoding.UTF8.GetBytes(string.Format("Your message <{0}> \"{1}\" was delivered to {2} at {3}", r[2], r[3], r[4],
-					DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture)));
-				byte[] rest = new byte[9 + body.Length];
-				Encoding.ASCII.GetBytes(body.Length.ToString("000000000"), 0, 9, rest, 0);
-				Array.Copy(body, 0, rest, 9, body.Length);
+				string body = string.Format("Your message <{0}> \"{1}\" was delivered to {2} at {3}", r[2], r[3], r[4],
+					DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture));
+				byte[] rest = Encoding.UTF8.GetBytes(string.Format("{0:000000000}{1}", Encoding.UTF8.GetByteCount(body), body));
 				string hdr = string.Format("MSG\r\nfrom: <{0}>\r\nx-to: {1}\r\nto: <{1}>\r\nsubject: {2}\r\ndate: {3}\r\nMSGTYPE: 11\r\nMSGSTATUSTYPE: 1\r\n" +
 					"REPORT-ORIGMSGID: {4}\r\nREPORT-TYPE: delivery-status\r\nSIZECOMPRESSED:          \r\nread: 0", from, r[1], subj, DateTime.UtcNow.ToString("r"), r[2]);
 				try
