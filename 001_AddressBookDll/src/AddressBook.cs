@@ -811,7 +811,8 @@ namespace AddressBookDll
 
         void ContactView_DblClik(object sender, EventArgs e)
         {
-            AddrContactProperties();
+            if (!IsReturnAddress)
+                AddrContactProperties();
         }
 
         #region other code
