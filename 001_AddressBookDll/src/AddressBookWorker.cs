@@ -410,7 +410,7 @@ namespace AddressBookDll
 		#region Outlook CSV Line Ops
 		/// <summary>
 		/// Writes one row per email address, so a contact with three emails produces three rows
-		/// that differ only in the email column.
+		/// that differ only in the email column. A contact without emails gets one row with an empty email column.
 		/// </summary>
 		public void SaveContactsToCVS(Contacts cnts, string path)
 		{
@@ -421,7 +421,8 @@ namespace AddressBookDll
 					sw.WriteLine("First Name;Last Name;Name;E-mail Address;Business Phone;Business Fax;Company");
 					foreach (AddrContact cnt in cnts)
 					{
-						for (int i=0; i<cnt.Emails.Length;i++)
+						string[] emails = ((cnt.Emails != null) && (cnt.Emails.Length > 0)) ? cnt.Emails : new string[1];
+						for (int i=0; i<emails.Length;i++)
 						{
 							string FirstName = "";
 							string LastName = "";
@@ -438,7 +439,7 @@ namespace AddressBookDll
 								LastName = cnt.FIO;
 							}
 
-							sw.WriteLine(FirstName + ";" + LastName + ";" + cnt.Name + ";" + cnt.Emails[i] +";" + cnt.Phone + ";" + cnt.Fax + ";" + cnt.Company);
+							sw.WriteLine(FirstName + ";" + LastName + ";" + cnt.Name + ";" + emails[i] +";" + cnt.Phone + ";" + cnt.Fax + ";" + cnt.Company);
 						}
 					}
 				}
