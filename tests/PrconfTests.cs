@@ -242,6 +242,10 @@ public class PrconfTests
 			task.aftInf = new AftInf(t);
 			task.delegSendAftMsg = delegate(MsgInfo mi, string uid, ref string err) { sent.Add(mi); return 1; };
 			task.PerformTask();
+			// a folder that is gone fails the pass, and leaves sending free
+			task.aftInf.FindPath = env.Path("gone");
+			Assert.Throws<DirectoryNotFoundException>(() => task.PerformTask());
+			Assert.False(env.Msg.MsgIsSending);
 			mailer.Mailer.msgWork = keep;
 			Assert.Single(sent);
 			Assert.Equal("r1.out", sent[0].bprtArr.GetItem(0).attachName);

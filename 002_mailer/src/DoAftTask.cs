@@ -106,10 +106,11 @@ namespace mailer
             if (Mailer.msgWork.MsgIsSending == true)
                 return;
             
-            // Cleared again below after all files are handled; an exception thrown in CreateAftMsg
-            // would leave it set.
+            // Cleared again below after all files are handled, also when an exception is thrown.
             Mailer.msgWork.MsgIsSending = true;
             Boolean startSess = false;
+            try
+            {
 
             // An empty AttachNames list means every file in FindPath is taken.
             if (aftInf.AttachNames.Count > 0)
@@ -143,7 +144,11 @@ namespace mailer
                 }
             }
 
-            Mailer.msgWork.MsgIsSending = false;
+            }
+            finally
+            {
+                Mailer.msgWork.MsgIsSending = false;
+            }
             // A send session is requested only when the task asks for one and at least one file
             // was found.
             if (aftInf.StartSess == true && startSess == true)
@@ -207,9 +212,19 @@ namespace mailer
                     if (System.Threading.Monitor.TryEnter(Mailer.AftTaskRunQueue) == true)
                     {
                         this.IsRunning = true;
-                        PerformTask();
-                        System.Threading.Monitor.Exit(Mailer.AftTaskRunQueue);
-                        this.IsRunning = false;
+                        try
+                        {
+                            PerformTask();
+                        }
+                        catch (Exception ex)
+                        {
+                            Mailer.msgWork.ULog.PutLog(String.Format("AFT Tasks <{0}> failed, error: <{1}>", aftInf.Name, ex.Message), 1, 0);
+                        }
+                        finally
+                        {
+                            System.Threading.Monitor.Exit(Mailer.AftTaskRunQueue);
+                            this.IsRunning = false;
+                        }
                     }
 
                     wCounter = 0;
