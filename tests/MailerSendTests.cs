@@ -136,6 +136,8 @@ public class MailerSendTests : IDisposable
 		using (TestEnv a = new TestEnv())
 		{
 			Profile(a, "srv", "alice", "pa", port);
+			// a sender name beyond ASCII: the report rewrites that header in the sent mail
+			a.Set("", "SenderName", "Алиса");
 			Mailer m = MailerTests.Start(a);
 			foreach (string subj in new string[] { "Hello bob", "No report" })
 			{

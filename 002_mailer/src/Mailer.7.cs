@@ -307,18 +307,18 @@ namespace mailer
 
 			// The report body becomes an extra trailing block. It gets a header "attach:" line
 			// naming it "+++reportbody" and a 9-digit length prefix, for example "000000012"
-			// followed by 12 characters.
+			// followed by 12 UTF-8 bytes.
 			if ( reportBody.Length > 0 )
 			{
 				s_new += String.Format( "\r\nattach: +++reportbody;{0};{1}", reportMsgID, 
 					reportBody.Length );
-				reportBody = String.Format( "{0:000000000}{1}", reportBody.Length, 
+				reportBody = String.Format( "{0:000000000}{1}", Encoding.UTF8.GetByteCount( reportBody ), 
 					reportBody );
 			}
 
 			// The header is written with the same 9-digit length prefix. The length counts
-			// characters, not UTF-8 bytes.
-			sdat = String.Format( "{0:000000000}{1}", s_new.Length, s_new );
+			// UTF-8 bytes, not characters.
+			sdat = String.Format( "{0:000000000}{1}", Encoding.UTF8.GetByteCount( s_new ), s_new );
 
 			StreamWriter sw;
 			try
