@@ -38,8 +38,8 @@ public class MailerTests
 		return m;
 	}
 
-	// An unread mail in the Inbox, written by the message store itself
-	static void StoreInInbox(TestEnv env, string body)
+	// An unread mail in the folder, written by the message store itself
+	static void Store(TestEnv env, string body, string folder)
 	{
 		MsgInfo m = new MsgInfo();
 		m.ID = scutil.UID.GetID(8);
@@ -52,7 +52,7 @@ public class MailerTests
 		m.rcpArr.Add(r);
 		string err = "";
 		Assert.True(env.Msg.CreateMessageForSend(ref m, ref err), err);
-		string dst = env.Inbox + "\\" + m.fName;
+		string dst = folder + "\\" + m.fName;
 		File.Move(m.fNameFull, dst);
 		m.fNameFull = dst;
 		env.Msg.SetMsgByteHdrParam(ref m, 0, "\r\nread: ", -1);
@@ -72,7 +72,7 @@ public class MailerTests
 				"SaveAllAttaches", 0, "SaveAsTxtToDir", 0, "SaveAttachesToDir", 0, "FltSubject", 0, "FltSenders", 0, "FltRcps", 0);
 			foreach (string k in new string[] { "AttachNames", "Recipients", "InAttachNames", "FltSubjects", "FltSenders" })
 				env.Set("AftTasks\\t1\\" + k);
-			StoreInInbox(env, "Hello from the inbox");
+			Store(env, "Hello from the inbox", env.Inbox);
 
 			Mailer.appRootKey = TestEnv.RootKey;
 			Assert.Equal(1, mailer.Program.InitSettings());
@@ -114,6 +114,21 @@ public class MailerTests
 			Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", port));
 			Assert.True(m.doAft[0].Stop && !m.doAft[0].IsRunning);
 			Assert.Equal(0, env.Boxes);
+		}
+	}
+
+	// Outbox mail whose transport file is gone goes to Deleted at the start, every one of them
+	[Fact]
+	public void OutboxMailWithoutTransportFileGoesToDeleted()
+	{
+		using (TestEnv env = new TestEnv())
+		{
+			Store(env, "first", env.Outbox);
+			Store(env, "second", env.Outbox);
+			Mailer m = Start(env);
+			Assert.Equal(0, Mailer.gfldSetOutbox.msgArrLoaded.GetCount());
+			Assert.Equal(2, Directory.GetFiles(Mailer.gfldSetDeleted.FldMboxPath, "*.msg").Length);
+			m.Close();
 		}
 	}
 

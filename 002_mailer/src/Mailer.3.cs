@@ -516,8 +516,8 @@ namespace mailer
 			if(delPermanet == true)return 1;
 			
 			// The moved or copied message is added to the display only when the target folder is
-			// the one currently shown.
-			if(string.Compare(gCurrentFldSet.FldFullName, fldSetTo.FldFullName, true) == 0)
+			// the one currently shown; at the start none is.
+			if(gCurrentFldSet != null && string.Compare(gCurrentFldSet.FldFullName, fldSetTo.FldFullName, true) == 0)
 					fldWork.AddDisplayMsgToFolder(ref fldSetTo, ref tmpMsgInfDest);
 
 

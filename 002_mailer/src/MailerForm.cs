@@ -247,12 +247,15 @@ namespace mailer
 					{
 						if(shmsg == true) Mbox(string.Format("Failed open registry key <{0}> to set new server IP <{1}>", regpath, currprof.ServerIP));
 					}
-					bool bresult = scutil.WorkRegistry.SetStringVal(ref regKey, "ServerIP", currprof.ServerIP, ref currdat);
-					if(bresult != true)
+					else
 					{
-						if(shmsg == true) Mbox(string.Format("Failed set registry value, error: {0}", currdat));
+						bool bresult = scutil.WorkRegistry.SetStringVal(ref regKey, "ServerIP", currprof.ServerIP, ref currdat);
+						if(bresult != true)
+						{
+							if(shmsg == true) Mbox(string.Format("Failed set registry value, error: {0}", currdat));
+						}
+						regKey.Close();
 					}
-					regKey.Close();
 
 					// Every in-memory profile with the same name, compared without case, gets the
 					// new IP. This keeps later lookups in line with the registry.
@@ -487,7 +490,7 @@ namespace mailer
 			int fileDrop = 0;
 			bool bSaveXMLlist = false;
 
-			for(i=0; i<msgOutboxArrCount; i++)
+			for(i=msgOutboxArrCount-1; i>=0; i--)
 			{
 				Zaldebex.MsgInfo currmsg = (Zaldebex.MsgInfo)gfldSetOutbox.msgArrLoaded.GetItem(i);
 				// Each Outbox message must have a matching ID.paq file in the transport out
@@ -681,8 +684,9 @@ namespace mailer
 
 			Zaldebex.FldNodeSet fSet = (Zaldebex.FldNodeSet)FldTreeView.Nodes[0].Nodes[2].Tag;
 
-			Zaldebex.FldNodeSet fselset = (Zaldebex.FldNodeSet)FldTreeView.SelectedNode.Tag;
-			int selfldType = fselset.Mode;
+			Zaldebex.FldNodeSet fselset;
+			int selfldType = -1;
+			if(FldTreeView.SelectedNode != null) selfldType = ((Zaldebex.FldNodeSet)FldTreeView.SelectedNode.Tag).Mode;
 
 			Zaldebex.FldNodeSet fSetInbox = (Zaldebex.FldNodeSet)FldTreeView.Nodes[0].Nodes[1].Tag;
 			Zaldebex.MsgsArray loadedMsgOutbox = new Zaldebex.MsgsArray();
@@ -784,8 +788,8 @@ namespace mailer
 
 			string confirmedMsgsList = "";
 
-			Zaldebex.FldNodeSet fselset = (Zaldebex.FldNodeSet)FldTreeView.SelectedNode.Tag;
-			int selfldType = fselset.Mode;
+			int selfldType = -1;
+			if(FldTreeView.SelectedNode != null) selfldType = ((Zaldebex.FldNodeSet)FldTreeView.SelectedNode.Tag).Mode;
 
 			scutil.SplitArrayList parsedIDs = new SplitArrayList(strout, "\x01");
 			int parsedCount = parsedIDs.GetCount();
