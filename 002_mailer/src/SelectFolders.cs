@@ -207,6 +207,17 @@ namespace mailer
 		}
 
 		/// <summary>
+		/// True when the node or one of its ancestors is the folder in fldFirstSeld.
+		/// </summary>
+		private bool IsSelfOrDescendant( System.Windows.Forms.TreeNode node )
+		{
+			for( ; node != null; node = node.Parent )
+				if( ((Zaldebex.FldNodeSet)node.Tag).FldFullName == fldFirstSeld.FldFullName )
+					return true;
+			return false;
+		}
+
+		/// <summary>
 		/// Validation runs on MouseDown, before Click: btnOK's DialogResult is set to OK only when
 		/// every check passes, so the Click that follows closes the dialog. A keyboard press of the
 		/// button raises no MouseDown, so these checks are skipped then.
@@ -297,11 +308,10 @@ namespace mailer
 				}
 				
 				Zaldebex.FldNodeSet fldNodeSet = (Zaldebex.FldNodeSet)seldNode.Tag;
-				// A prefix match on FldFullName marks the target as the moved folder or one of its
-				// descendants. Example: moving "A" onto "A/B" gives index 0 and is refused. The
-				// compare is case-sensitive and ordinal only by default culture, unlike the name
-				// checks.
-				if(fldNodeSet.FldFullName.IndexOf(fldFirstSeld.FldFullName) == 0 )
+				// The target is refused when it or any of its ancestors has the moved folder's
+				// FldFullName. Example: moving "A" onto "A/B" is refused. The compare is
+				// case-sensitive, unlike the name checks.
+				if( IsSelfOrDescendant(seldNode) )
 				{
 					Mailer.Mbox(string.Format("You can not move into the child folder \"{0}\", Please select another folder", fldNodeSet.FldName));
 					return;
