@@ -93,6 +93,8 @@ public class LogconTests
 			Call(v, "filter_Click");
 			Assert.DoesNotContain("first", rt.Text);
 			Assert.Contains("third error", rt.Text);
+			// filtered again: Raw still brings back the whole log
+			Call(v, "filter_Click");
 			Call(v, "raw_Click");
 			Assert.Contains("first line", rt.Text);
 			Call(v, "srch_down_Click");

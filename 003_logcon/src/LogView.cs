@@ -98,7 +98,7 @@ namespace logcon
 			// Every exit below clears IsRunSrvRadmSess once the session is entered.
 			if(msgWork.EnterRadmSess() == false)
 			{
-				return(0);
+				return(FirstSzLoaded);
 			}
 
 // посылаем запрос
@@ -109,14 +109,14 @@ namespace logcon
 				ebuf=string.Format("Failed get correct reply from FleetMail Server Light, error: {0}",radmWork.retErr);
 				Mbox(ebuf);
 				msgWork.IsRunSrvRadmSess = false;
-				return(0);
+				return(FirstSzLoaded);
 			}
 
 			// These statuses end the exchange without data.
 			if(ret_stat == 0 || ret_stat == 2)
 			{
 				msgWork.IsRunSrvRadmSess = false;
-				return(0);
+				return(FirstSzLoaded);
 			}
 
 	//  второй элемент ответа содержит достоверный размер файла
@@ -128,7 +128,7 @@ namespace logcon
 				sf=string.Format("ERR\u0005 Incorrect reply, elements {0} < 2",lenf);
 				radmWork.SendBuf(sf);
 				msgWork.IsRunSrvRadmSess = false;
-				return(0);
+				return(FirstSzLoaded);
 			}
 
 			string GetMsg1 = ssp.GetItem(0);
@@ -140,7 +140,7 @@ namespace logcon
 				sf=string.Format("ERR\u0005 Failed convert {0} to int, erro: {1}",ssp.GetItem(1),ebuf);
 				radmWork.SendBuf(sf);
 				msgWork.IsRunSrvRadmSess = false;
-				return(0);
+				return(FirstSzLoaded);
 			}
 // Если логфайл серверной части пуст, то ничего загружать не нужно
 			if(nval < 1)
@@ -155,7 +155,7 @@ namespace logcon
 			if(radmWork.SendBuf(sf) != 1)
 			{
 				msgWork.IsRunSrvRadmSess = false;
-				return(0);
+				return(FirstSzLoaded);
 			}
 
 			len = (int)radmWork.GetBufLenToRcv();
@@ -165,7 +165,7 @@ namespace logcon
 				sf="ERR\u0005 Size to load < 0";
 				radmWork.SendBuf(sf);
 				msgWork.IsRunSrvRadmSess = false;
-				return(0);
+				return(FirstSzLoaded);
 			}
 		
 // получим содержимое файла					
@@ -177,7 +177,7 @@ namespace logcon
 			{
 				radmWork.showProgr = false;
 				msgWork.IsRunSrvRadmSess = false;
-				return(0);
+				return(FirstSzLoaded);
 			}
 			
 // выключим режим прогресс-бара
@@ -248,7 +248,12 @@ namespace logcon
 			}
 			
 			char[] buf = new char[fSize];
-			c.Read(buf,0,(int)fSize);
+			int nread = 0;
+			int nchunk = 0;
+			while(nread < buf.Length && (nchunk = c.Read(buf,nread,buf.Length-nread)) > 0)
+			{
+				nread += nchunk;
+			}
 			c.Close();
 			
 			
@@ -260,7 +265,7 @@ namespace logcon
 					buf[i] = ' ';
 				}
 			}
-			string stmp = new string(buf);
+			string stmp = new string(buf,0,nread);
 
 			RTBox.AppendText(stmp);
 			return(FirstSzLoaded + fSize);
@@ -463,9 +468,12 @@ namespace logcon
 		}
 		
 		sval_SearchStr = textSrch.Text;
-		// Raw restores this copy, so a second filter saves the already filtered text and raw then
-		// returns only that.
-		SavedLogText  = RTBox.Text;
+		// Raw restores this copy; it is taken only when no copy is held, so a repeated filter
+		// keeps the full text.
+		if(SavedLogText.Length == 0)
+		{
+			SavedLogText  = RTBox.Text;
+		}
 		if(!checkCase.Checked)
 		{
 			sval_SearchStr = sval_SearchStr.ToLower(new System.Globalization.CultureInfo("en-US",false));
@@ -511,6 +519,7 @@ namespace logcon
 			{
 				RTBox.Clear();
 				RTBox.Text = SavedLogText;
+				SavedLogText = "";
 			}
 		}
 
@@ -564,8 +573,8 @@ namespace logcon
 		opp= (int)m_val_nCurPos;
 			
 	// Walks backwards from just before m_val_nCurPos, matching the pattern from its last
-	// character. ng counts matched characters; on a mismatch after a partial match, opp++ retries
-	// that character against the pattern's last one. When ng reaches idlen, opp is the first
+	// character. ng counts matched characters; on a mismatch after a partial match, opp moves back
+	// so the scan resumes one character before the previous candidate end. When ng reaches idlen, opp is the first
 	// character of the match. For text "abcab", pattern "ab" and start 5, 'b' matches at 4 and 'a'
 	// at 3, so 3 is selected; the next call starts from index 2.
 	while(ng != idlen && (opp = (int)(opp-1)) >= 0)
@@ -574,7 +583,7 @@ namespace logcon
 	    {
 	       	if(ng > 0)
 	       	{
-	       		opp++;
+	       		opp += ng;
 	        }
 	    	ng=0;
 			tmplen  = idlen;  /* Start string search in string */
