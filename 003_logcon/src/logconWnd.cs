@@ -375,7 +375,7 @@ namespace logcon
                     // The list item Tag holds only the file name, at index 0, as the tree Tag
                     // does.
                     one2.Tag = al1;
-                    one2.SubItems.Add((string)al2[1]);
+                    one2.SubItems.Add(al2.Count > 1 ? (string)al2[1] : "");
                     listView.Items.Add(one2);
                 }
             }
