@@ -337,13 +337,13 @@ namespace msgwnd
 			rcpArr.Add( rcp );
 		}
 
-		public void RemRcpArr( string name )
+		public void RemRcpArr( string name, int mode )
 		{
 			int max = rcpArr.GetCount();
 			
 			for( int i = 0; i < max; i++ )
 			{
-				if ( string.Compare( (string)name, rcpArr.GetItem(i).Name, true ) == 0 )
+				if ( rcpArr.GetItem(i).mode == mode && string.Compare( (string)name, rcpArr.GetItem(i).Name, true ) == 0 )
 				{
 					rcpArr.DelAt(i);
 					// After DelAt, the next item shifts into slot i. Stepping back re-checks that
@@ -492,7 +492,7 @@ namespace msgwnd
 			{
 				foreach( int sel_index in lbTo.SelectedIndices )
 				{
-					RemRcpArr( lbTo.GetItemText(lbTo.Items[sel_index]) );
+					RemRcpArr( lbTo.GetItemText(lbTo.Items[sel_index]), 0 );
 					lbTo.Items.RemoveAt(sel_index);
 				}
 			}
@@ -504,7 +504,7 @@ namespace msgwnd
 			{
 				foreach( int sel_index in lbCc.SelectedIndices )
 				{
-					RemRcpArr( lbCc.GetItemText(lbCc.Items[sel_index]) );
+					RemRcpArr( lbCc.GetItemText(lbCc.Items[sel_index]), 1 );
 					lbCc.Items.RemoveAt(sel_index);
 				}
 			}
