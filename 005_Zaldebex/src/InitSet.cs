@@ -751,6 +751,7 @@ public class  Filter
          }
 
          this.FltCpyFolder = inf.FltCpyFolder;
+         this.ByReportType = inf.ByReportType;
 
         }
 
@@ -911,6 +912,7 @@ public class  AftInf
 
 
              this.BySender = inf.BySender;
+             this.ByRcp = inf.ByRcp;
              this.BySubj = inf.BySubj;
 
 
@@ -1248,6 +1250,13 @@ public class  UserInf
                }
 
                this.FltInMsg = usr.FltInMsg;
+
+               for ( int i = 0; i < usr.FldSentInfArr.Count; i++ )
+               {
+                   this.FldSentInfArr.Add( usr.FldSentInfArr[ i ] );
+               }
+
+               this.FltSentMsg = usr.FltSentMsg;
 
            }
 
