@@ -84,7 +84,7 @@ namespace Zaldebex
             public IntPtr hbm;
             public int cchTextMax;
             public int fmt;
-            public int lParam;
+            public IntPtr lParam;
             public int iImage;
             public int iOrder;
         }
@@ -211,15 +211,15 @@ namespace Zaldebex
             HDITEM hdi = new HDITEM();
             // Same 0x24 mask as above: only fmt and iImage are written.
             hdi.mask = LVCF_TEXT | LVCF_ORDER;
-            for (int i = 3; i < varListView.Columns.Count; i++)
+            for (int i = 2; i < varListView.Columns.Count; i++)
             {
                 hdi.fmt = HDF_STRING;
                 hdi.iImage = -1;
                 SendMessage(hHeader, HDM_SETITEM, new System.IntPtr(i), ref hdi);
             }
 
-            // Unlike the column method, this stops only below 2, so column 2 can get an image but
-            // is not cleared by the loop.
+            // Unlike the column method, this stops only below 2, so column 2 can get an image and
+            // is cleared by the loop.
             if (iCol < 2)
                 return;
 
