@@ -451,7 +451,7 @@ namespace Zaldebex
 
             i = CheckFldMsgsListCons(fldPath, msgList.message.Count, ref msgArr);
 
-            if (i > 0)
+            if (i > 0 || System.IO.Directory.GetFiles(fldPath, "*.msg").Length != msgList.message.Count)
             {
                 return i;
             }
