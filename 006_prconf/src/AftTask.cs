@@ -64,6 +64,7 @@ namespace prconf {
 		public Zaldebex.RcpInfArray rcpArr = new Zaldebex.RcpInfArray(); // массив получателей
 		public bool FirstAddAddr = true; // первый раз делаем адреса корректными
 		public Zaldebex.AftInf aftInf = new Zaldebex.AftInf(null);
+		private bool addrInvalid = false; // в полях адресов найден неверный адрес
 
 		public AftTask() {
 			//
@@ -969,6 +970,7 @@ namespace prconf {
 		// Запись получателей из полей
 		public void AddAddrFirstFromFields() {
 			int i = 0;
+			addrInvalid = false;
 			string[] Lines = new string[rtbTo.Lines.Length];
 			// заполняем таблицу получателей
 			Lines = rtbTo.Lines;
@@ -978,6 +980,7 @@ namespace prconf {
 				if (Lines[i].Length < 3) continue;
 				if (msgWork.IsValidEmail(Lines[i]) == false) {
 					msgwnd.MsgWndWork.Mbox(String.Format("Address <{0}> not valid email", Lines[i]));
+					addrInvalid = true;
 					return;
 				}
 				// Добавляем нового получателя
@@ -989,6 +992,7 @@ namespace prconf {
 				if (Lines[i].Length < 3) continue;
 				if (msgWork.IsValidEmail(Lines[i]) == false) {
 					msgwnd.MsgWndWork.Mbox(String.Format("Address <{0}> not valid email", Lines[i]));
+					addrInvalid = true;
 					return;
 				}
 				// Добавляем нового получателя
@@ -1130,6 +1134,7 @@ namespace prconf {
 		}
 		// Пытаемся добавить задачу
 		private void btnOK_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
+			if (e.Button != System.Windows.Forms.MouseButtons.Left) return;
 			// проверяем актуальные данные в контролах
 			if (tbName.Text.Length < 1) {
 				Mbox("Please enter AFT task name");
@@ -1155,7 +1160,10 @@ namespace prconf {
 			
 			// A new task takes its recipients from the raw text of the To and CC boxes. When
 			// editing, rcpArr was already filled by LoadParams.
-			if (FirstAddAddr == true) AddAddrFirstFromFields();
+			if (FirstAddAddr == true) {
+				AddAddrFirstFromFields();
+				if (addrInvalid == true) return;
+			}
 
 			// A RunMin of 0 skips the outgoing checks, so a task with no scan interval may have no
 			// folder, recipients or sender.
@@ -1264,11 +1272,12 @@ namespace prconf {
 			}
 			doneOK = true;
 
-			// The result is set on the button from inside MouseDown. The Click that follows then
-			// closes the form with OK. Because only MouseDown is handled, pressing the button from
-			// the keyboard does not run this validation.
+			// The result is set on the button and on the form from inside MouseDown, so the form
+			// closes with OK even if the mouse is released elsewhere. Because only MouseDown is
+			// handled, pressing the button from the keyboard does not run this validation.
 			Button but = (Button)sender;
 			but.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.DialogResult = System.Windows.Forms.DialogResult.OK;
 		}
 
 		private void AftTask_Load(object sender, System.EventArgs e) {
