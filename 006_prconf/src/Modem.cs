@@ -550,7 +550,7 @@ namespace prconf
 			modInf.InitStr = tbInitString.Text;
 			pars += string.Format("\x1{0}", modInf.InitStr);
 
-			strSpeed = cbbSpeed.Items[cbbSpeed.SelectedIndex].ToString();
+			strSpeed = cbbSpeed.Text;
 
 			if(!DataString.ConvertStrToInt(strSpeed, ref valInt, ref retErr))
 			{
@@ -587,11 +587,11 @@ namespace prconf
 			{
 				ret = WriteToRegistry();
 				// -1 means no key was created. -2 means the key exists but a value write failed,
-				// so it is removed again.
+				// so a key newly created there is removed again.
 				if(ret < 0)
 				{
 					// ret == -2 delete key created in WriteToRegistry()
-					if(ret == -2)
+					if((ret == -2) && ((!Edit) || (string.Compare(OldName, modInf.Name) != 0)))
 					{
 						key = Registry.LocalMachine.OpenSubKey(KeyNameModems, true);
 						if(key == null)
