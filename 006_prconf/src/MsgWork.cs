@@ -32,7 +32,10 @@ namespace prconf
         }
         public int GetPos(string item)
         {
-            return array.IndexOf(item);
+            for( int i = 0; i < array.Count; i++ )
+                if( ((ModemInf)array[i]).Name == item )
+                    return i;
+            return -1;
         }
         public void Clear()
         {
