@@ -576,8 +576,8 @@
                     } 
                 } 
                 // Return codes: -1 means nothing was written; -2 means a value write failed after
-                // the key was opened or created. btnOK_MouseDown deletes the key under user.Name
-                // on -2.
+                // the key was opened or created. btnOK_MouseDown deletes a newly created key under
+                // user.Name on -2.
                 string errs = ""; 
                 string buf1 = ""; 
                 int i; 
@@ -988,9 +988,9 @@
                 relt = WriteToRegistry(); 
                 if (relt < 0) 
                 { 
-                    // Only -2 leaves a key behind, so only -2 triggers the delete. The name given
-                    // to DeleteSubKey is the one just written, not OldName.
-                    if (relt == -2) 
+                    // Only -2 on a newly created key leaves it behind, so only that case triggers
+                    // the delete. The name given to DeleteSubKey is the one just written, not OldName.
+                    if (relt == -2 && (!Edit || String.Compare(OldName, user.Name) != 0)) 
                     { 
                         RegistryKey wkey = Registry.LocalMachine.OpenSubKey(KeyNameUsers, true); 
                         if (wkey == null) 
