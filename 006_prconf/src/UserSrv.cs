@@ -315,6 +315,7 @@ namespace prconf
 				return;
 			}
 
+			emails = "";
 			string[] Lines = new string[tbEmailList.Lines.Length];
 			Lines = tbEmailList.Lines;
 			for (n = 0; n < tbEmailList.Lines.Length; n ++) {
