@@ -560,7 +560,8 @@ namespace scutil
 			try
 			{
 				Directory.CreateDirectory(dstName);
-				MoveFiles(srcName, dstName, ref err);
+				if (MoveFiles(srcName, dstName, ref err) < 0)
+					return -1;
 			}
 			catch(Exception e)
 			{
@@ -585,10 +586,12 @@ namespace scutil
 					Directory.CreateDirectory(newFolder);
 				
 					// запускаем перенос файлов из старой папки в новую
-					MoveFiles(folders[i], newFolder, ref err);
+					if (MoveFiles(folders[i], newFolder, ref err) < 0)
+						return -1;
 
 					// запускаем перенос подкаталогов файлов
-					MoveFolders(folders[i], newFolder, ref err);
+					if (MoveFolders(folders[i], newFolder, ref err) < 0)
+						return -1;
 
 				}
 				catch(Exception e)
