@@ -23,6 +23,7 @@ namespace scutil
         /// Unicode, so text that is not ASCII may show wrongly.
         /// </summary>
         public const int LVM_SETITEM = (LVM_FIRST + 6);
+        private const int LVM_SETITEMW = (LVM_FIRST + 76);
 
 
         // flags for the InsertItem() and SetItem() structure's mask field
@@ -93,7 +94,7 @@ namespace scutil
             lvItem.mask = LVIF_TEXT | LVIF_IMAGE;
 
             lvItem.iImage = ImgIndex;
-            SendMessage(Hwnd, LVM_SETITEM, 0, ref lvItem);
+            SendMessage(Hwnd, LVM_SETITEMW, 0, ref lvItem);
         }
     }
 }
