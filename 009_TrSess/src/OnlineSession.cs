@@ -116,7 +116,7 @@ namespace TrSess
 	    // Only device type 1 (TCP) is accepted. Other types stop before any field is set.
 	    if(this.ConnectProfile.DeviceType != 1)
 	    {
-		LogUtil.PutLog(String.Format("Not supported device type <{0}>",this.ConnectProfile.DeviceType),1);
+		this.msgWork.ULog.PutLog(String.Format("Not supported device type <{0}>",this.ConnectProfile.DeviceType),1);
 		return -1;
 	    }
 	    this.User = this.ConnectProfile.UserName;
