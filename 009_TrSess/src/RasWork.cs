@@ -364,6 +364,7 @@ namespace TrSess
 
             if (dial_res != 0)
             {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(RasDialParams);
                 ErrorMessage = GetRasErrorString(dial_res);
                 // The status is queried only while a handle from an earlier dial is still held.
                 if (RasHandle.ToInt32() > 0)
@@ -384,6 +385,7 @@ namespace TrSess
             // With a null notifier the call is synchronous and returns only once the connection
             // succeeds or fails. The handle is written to RasHandle in both cases.
             dial_res = TrSess.RasWork.RasDial(System.IntPtr.Zero, null, RasDialParams, TrSess.RasWork.RasNotifierType.RasDialFunc2, null, out RasHandle);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(RasDialParams);
 
             if (dial_res != 0)
             {
