@@ -419,8 +419,8 @@ namespace TrSess
 					AddStatusTxt(String.Format("Connecting using TCP to IP <{0}>, Port <{1}>",SrvIP,SrvPort));
 					IPEndPoint tcpEndpoint=new IPEndPoint(IPAddress.Parse(SrvIP),SrvPort);
 					TranspWrk.sockTcp=new Socket(AddressFamily.InterNetwork,SocketType.Stream,ProtocolType.Tcp);
-					TranspWrk.sockTcp.SetSocketOption(SocketOptionLevel.Socket,SocketOptionName.ReceiveTimeout,this.SocketTCPtimeout);
-					TranspWrk.sockTcp.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout,this.SocketTCPtimeout);
+					TranspWrk.sockTcp.SetSocketOption(SocketOptionLevel.Socket,SocketOptionName.ReceiveTimeout,this.SocketTCPtimeout*1000);
+					TranspWrk.sockTcp.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout,this.SocketTCPtimeout*1000);
 					TranspWrk.sockTcp.Connect(tcpEndpoint);
 				}
 				catch(Exception err)
@@ -1136,7 +1136,7 @@ namespace TrSess
 
 			connDBinf.sentSize=TranspWrk.TotalSentToDevice;
 			connDBinf.recvdSize=TranspWrk.TotalRecvdFromDevice;
-			connDBinf.dateStop=DateTime.Now.ToString("dd.MM.yyyy hh:mm",
+			connDBinf.dateStop=DateTime.Now.ToString("dd.MM.yyyy HH:mm",
 				CultureInfo.InvariantCulture);
 			WriteConnDB();
 			LogUtil.PutLogTmp("End ProcessSentRcvdMsgID",Uid,2);
@@ -1452,6 +1452,7 @@ namespace TrSess
 				LogUtil.PutLogTmp(String.Format("Failed to parse received INF string from server"),Uid,0);
 				AddStatusTxt(String.Format("Failed to parse received INF string from server, Error: <{0}>",
 					TranspWrk.RetErr));
+				DoCloseFailedSess(2);
 				return(-5);
 			}
 			
@@ -1591,8 +1592,8 @@ namespace TrSess
 										LogUtil.PutLogTmp(String.Format("Failed to success complete repair session"),Uid,0);
 										AddStatusTxt(String.Format("Failed to success complete repair session, Error: <{0}>",
 											TranspWrk.ErrorDescr));
-										// These codes survive only if the closing exchange below
-										// fails. A successful close returns 1 with Status 10.
+										// These codes are kept unless the closing exchange below
+										// fails, which sets its own.
 										retDoConnLog=-3;
 										connDBinf.Status=5;
 									}
@@ -1626,7 +1627,7 @@ namespace TrSess
 				retDoConnLog=-4;
 				connDBinf.Status=6;
 			}
-			else
+			else if(retDoConnLog==1)
 			{
 				AddStatusTxt(String.Format("Session succesfully completed"));
 				LogUtil.PutLogTmp("Session succesfully completed",Uid,1);
