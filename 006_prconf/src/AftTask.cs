@@ -935,11 +935,11 @@ namespace prconf {
 			}
 		}
 		// удаляем по имени строку из массива получателей
-		public void RemRcpArr(string name) {
+		public void RemRcpArr(string name, int mode) {
 			// Runs backwards so that DelAt does not shift unvisited items. Every recipient with
-			// this name is removed, compared case-insensitively, whether it is To or CC.
+			// this name and mode (0 To, 1 CC) is removed, compared case-insensitively.
 			for (int i = rcpArr.GetCount(); i > 0; i--) {
-				if (String.Compare(name, rcpArr.GetItem(i - 1).Name, true) == 0) {
+				if (rcpArr.GetItem(i - 1).mode == mode && String.Compare(name, rcpArr.GetItem(i - 1).Name, true) == 0) {
 					rcpArr.DelAt(i - 1);
 				}
 			}
@@ -1060,7 +1060,7 @@ namespace prconf {
 				// line, so nothing is removed.
 				if (i < 1) return;
 				str = str.Substring(1, i - 3);
-				RemRcpArr(str);
+				RemRcpArr(str, 0);
 				// переписываем текст без имени
 				string[] Lines = new string[rtbTo.Lines.Length];
 				Lines = rtbTo.Lines;
@@ -1085,7 +1085,7 @@ namespace prconf {
 				int i = str.LastIndexOf(" ");
 				if (i < 1) return;
 				str = str.Substring(1, i - 3);
-				RemRcpArr(str);
+				RemRcpArr(str, 1);
 				// переписываем текст без имени
 				string[] Lines = new string[rtbCC.Lines.Length];
 				Lines = rtbCC.Lines;
