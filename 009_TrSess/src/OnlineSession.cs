@@ -258,8 +258,8 @@ namespace TrSess
 		//open ipv4 tcp socket
 		this.TranspWrk.sockTcp = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 		//Set receive and send timeouts
-		this.TranspWrk.sockTcp.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, SocketTCPtimeout);
-        	this.TranspWrk.sockTcp.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, SocketTCPtimeout);
+		this.TranspWrk.sockTcp.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, SocketTCPtimeout*1000);
+        	this.TranspWrk.sockTcp.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, SocketTCPtimeout*1000);
 		this.TranspWrk.sockTcp.Connect(ipe);
 	    }
 	    catch(Exception ex)
@@ -560,7 +560,7 @@ namespace TrSess
 		        {
 			    connDBinf.SessID = RcvUid;
 	        	    dtStart = DateTime.Now;
-			    connDBinf.dateStart = DateTime.Now.ToString("dd.MM.yyyy hh:mm", CultureInfo.InvariantCulture);
+			    connDBinf.dateStart = DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
 			    LogUtil.PutLogTmp(String.Format("Received command: {0}", ret_s),RcvUid,2);
                 	    TranspWrk.RcvdLoginInfArr = new SplitArrayList(ret_s,"\x05");
                 	    if(TranspWrk.RcvdLoginInfArr.GetCount() < 2)
@@ -1079,7 +1079,7 @@ namespace TrSess
 		return ret_body;
 	    }
             //wite to connect db
-    	    connDBinf.dateStop = DateTime.Now.ToString("dd.MM.yyyy hh:mm", CultureInfo.InvariantCulture);
+    	    connDBinf.dateStop = DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
             dtEnd = DateTime.Now;
     	    // Duration is built from the hour, minute and second fields separately, so a session
     	    // crossing midnight or a day gives a negative or short value. Example: 23:59:50 to
@@ -1279,7 +1279,7 @@ namespace TrSess
             // cycles.
             CurrentSndInf = (TranspWrk.TrSndInfArr.GetItem(0));
 	    dtStart = DateTime.Now;
-	    connDBinf.dateStart = DateTime.Now.ToString("dd.MM.yyyy hh:mm", CultureInfo.InvariantCulture);
+	    connDBinf.dateStart = DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
 	    //send lead command
 	    LogUtil.PutLogTmp(String.Format("-> [{0}]",cmd_buf),RcvUid,1);
 	    delegOnlineSessText(""); 
@@ -1354,7 +1354,7 @@ namespace TrSess
 	                        TranspWrk.DoCloseTransfFiles();
 	                        if(CloseSendSess(RcvUid) >=0 )
 	                        {
-                                    this.connDBinf.dateStop = DateTime.Now.ToString("dd.MM.yyyy hh:mm", CultureInfo.InvariantCulture);
+                                    this.connDBinf.dateStop = DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
 	                            dtEnd = DateTime.Now;
         	                    // Same field-wise difference as on the receive side. Only clock
         	                    // fields are compared, so days between start and end are not
@@ -1377,7 +1377,7 @@ namespace TrSess
 	    // A record is written for a failed pass only if something went out or was confirmed.
 	    if(this.connDBinf.sentSize > 0 || this.connDBinf.MsgConfirmed == 1)
 	    {
-                this.connDBinf.dateStop = DateTime.Now.ToString("dd.MM.yyyy hh:mm", CultureInfo.InvariantCulture);
+                this.connDBinf.dateStop = DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
 	        dtEnd = DateTime.Now;
         	hour = dtEnd.Hour - dtStart.Hour;
         	min = dtEnd.Minute - dtStart.Minute;

@@ -1007,7 +1007,7 @@ namespace TrSess
 			LogUtil.PutLogTmp(String.Format("Session failed to complete"),Uid,1);
 			LogUtil.PutTmpToLog(Uid);
 			connDBinf.Status=stat;
-			connDBinf.dateStop=DateTime.Now.ToString("dd.MM.yyyy hh:mm",
+			connDBinf.dateStop=DateTime.Now.ToString("dd.MM.yyyy HH:mm",
 				CultureInfo.InvariantCulture);
 			dtEnd=DateTime.Now;
 			// Hours, minutes and seconds are subtracted separately and the negative parts cancel
@@ -2211,7 +2211,7 @@ namespace TrSess
 			connDBinf.Status=10;
 			connDBinf.sentSize=TranspWrk.TotalSentToDevice;
 			connDBinf.recvdSize=TranspWrk.TotalRecvdFromDevice;
-			connDBinf.dateStop=DateTime.Now.ToString("dd.MM.yyyy hh:mm",
+			connDBinf.dateStop=DateTime.Now.ToString("dd.MM.yyyy HH:mm",
 				CultureInfo.InvariantCulture);
 			WriteConnDB();
 			LogUtil.PutTmpToLog(Uid);
