@@ -1344,6 +1344,7 @@ namespace prconf
             }
 
             btnOK.DialogResult = DialogResult.OK;
+            this.DialogResult = DialogResult.OK;
 
             Update();
         }

@@ -636,6 +636,7 @@ namespace prconf
 			}
 
 			btnOK.DialogResult = DialogResult.OK;
+			this.DialogResult = DialogResult.OK;
 			this.Update();
 		}
 

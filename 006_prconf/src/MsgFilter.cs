@@ -750,6 +750,7 @@ namespace prconf
 			 *	Нажатие кнопки OK для закрытия формы фильтра
 			 */
 			btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.Update();
 		}
 

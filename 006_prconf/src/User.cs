@@ -1006,10 +1006,11 @@
                     Mbox(String.Format("Failed create user <{0}>", user.Name)); 
                     return; 
                 } 
-                // The button closes the form only if its DialogResult is set when the click
-                // completes. This handler runs on mouse-down, before the click, so every early
-                // return above leaves the dialog open with the message shown.
+                // The button and the form get OK here, on mouse-down, so the form closes with OK
+                // even if the mouse is released elsewhere. Every early return above leaves the
+                // dialog open with the message shown.
                 btnOK.DialogResult = DialogResult.OK; 
+                this.DialogResult = DialogResult.OK; 
                 this.Update(); 
     
             } 
