@@ -444,9 +444,8 @@ namespace AddressBookDll
 				{
 					ListViewItem listitem=new ListViewItem();
 					listitem.Text=contact.Name;
-					// Only the first address is shown, and Emails is read at index 0 without a
-					// check.
-					listitem.SubItems.Add(contact.Emails[0]);
+					// Only the first address is shown; a contact without one gets an empty cell.
+					listitem.SubItems.Add(contact.Emails.Length > 0 ? contact.Emails[0] : "");
 					listitem.SubItems.Add(contact.Company);
 					listitem.Tag=contact;
 					listitem.ImageIndex=0;

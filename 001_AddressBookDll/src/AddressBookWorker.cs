@@ -263,7 +263,7 @@ namespace AddressBookDll
 				}
 				else
 				{
-					newContact.Emails = null;
+					newContact.Emails = new string[0];
 				}
 
 				//Phone
