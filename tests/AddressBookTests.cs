@@ -81,7 +81,7 @@ public class AddressBookTests : IDisposable
 		foreach (AddrGroup g in saved) grps[n++] = g;
 		Assert.Equal("Office", grps[1].Name);
 		Assert.Equal(4u, grps[1].UID);
-		foreach (AddrContact c in grps[0].AddrCnotacts) if (c.Name == "Ann") Assert.Equal(new[] { "ann@x.org", "ann2@x.org" }, c.Emails);
+		foreach (AddrContact c in grps[0].AddrContacts) if (c.Name == "Ann") Assert.Equal(new[] { "ann@x.org", "ann2@x.org" }, c.Emails);
 	}
 
 	[Fact]
@@ -179,7 +179,7 @@ public class AddressBookTests : IDisposable
 		AddressBook book = Open(Xml);
 		File.WriteAllText(Path.Combine(dir, "in.csv"), "Company;e-mail address;Last Name;First Name;Name\r\nOrb;eve@x.org;Fox;Eve;\r\n");
 		Select(book, 1);
-		book.opencvs.FileName = Path.Combine(dir, "in.csv");
+		book.opencsv.FileName = Path.Combine(dir, "in.csv");
 		Answer(Accept);
 		book.menuItem2.PerformClick();
 		Assert.Equal(new[] { "Cid", "eve@x.org" }, Names(book));

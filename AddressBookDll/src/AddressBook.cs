@@ -27,7 +27,7 @@ namespace AddressBookDll
 		public System.Windows.Forms.MenuItem menuItem8;
 		public System.Windows.Forms.MenuItem menuItem2;
 		public System.Windows.Forms.MenuItem menuItem10;
-		public System.Windows.Forms.OpenFileDialog opencvs;
+		public System.Windows.Forms.OpenFileDialog opencsv;
 		public System.Windows.Forms.SaveFileDialog savecsv;
         public ToolBar AddressTool;
         public ToolBarButton AddGroup;
@@ -135,7 +135,7 @@ namespace AddressBookDll
             this.menuItem8 = new System.Windows.Forms.MenuItem();
             this.menuItem2 = new System.Windows.Forms.MenuItem();
             this.menuItem10 = new System.Windows.Forms.MenuItem();
-            this.opencvs = new System.Windows.Forms.OpenFileDialog();
+            this.opencsv = new System.Windows.Forms.OpenFileDialog();
             this.savecsv = new System.Windows.Forms.SaveFileDialog();
             this.AddressTool = new System.Windows.Forms.ToolBar();
             this.AddGroup = new System.Windows.Forms.ToolBarButton();
@@ -242,9 +242,9 @@ namespace AddressBookDll
             this.menuItem10.Text = ((string)(configurationAppSettings.GetValue("AdrBook.Export.Text", typeof(string))));
             this.menuItem10.Click += new System.EventHandler(this.menuItem10_Click);
             // 
-            // opencvs
+            // opencsv
             // 
-            this.opencvs.Filter = "CSV files (*.csv)|*.csv";
+            this.opencsv.Filter = "CSV files (*.csv)|*.csv";
             // 
             // savecsv
             // 
@@ -350,7 +350,7 @@ namespace AddressBookDll
             this.ContactView.ItemActivate += new System.EventHandler(this.ContactView_ItemActivate);
             this.ContactView.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.ContactView_ItemDrag);
             this.ContactView.SelectedIndexChanged += new System.EventHandler(this.ContactView_SelectedIndexChanged);
-            this.ContactView.DoubleClick += new System.EventHandler(this.ContactView_DblClik);
+            this.ContactView.DoubleClick += new System.EventHandler(this.ContactView_DblClick);
             this.ContactView.Enter += new System.EventHandler(this.ContactView_Enter);
             // 
             // colName
@@ -440,7 +440,7 @@ namespace AddressBookDll
 			if(Tag!=null)
 			{
 				AddrGroup addrgr=(AddrGroup)Tag;
-				foreach(AddrContact contact in addrgr.AddrCnotacts)
+				foreach(AddrContact contact in addrgr.AddrContacts)
 				{
 					ListViewItem listitem=new ListViewItem();
 					listitem.Text=contact.Name;
@@ -494,7 +494,7 @@ namespace AddressBookDll
             // Only the model changes here, so enumerating SelectedItems stays valid; the list is
             // rebuilt afterwards.
             foreach (ListViewItem item in ContactView.SelectedItems) {
-               addrgr.AddrCnotacts.RemoveContact((AddrContact)item.Tag);
+               addrgr.AddrContacts.RemoveContact((AddrContact)item.Tag);
             }           
             FillContactView(addrgr);
         }
@@ -542,7 +542,7 @@ namespace AddressBookDll
                         contact.Emails[i] = cont_frm.lstemail.Items[i].Text;
                     }
                     AddrGroup g = (AddrGroup)GroupView.SelectedNode.Tag;
-                    g.AddrCnotacts.AddContact(contact);
+                    g.AddrContacts.AddContact(contact);
                     FillContactView(GroupView.SelectedNode.Tag);
                 }
             }
@@ -596,7 +596,7 @@ namespace AddressBookDll
                     // UIDs go one above the current maximum. With groups 1 and 4 the new one gets
                     // 5, and an empty book gives 1.
                     newgroup.UID = MaxGroupUID() + 1;
-                    newgroup.AddrCnotacts = new Contacts();
+                    newgroup.AddrContacts = new Contacts();
 
                     AdrBook.AddGroup(newgroup);
 
@@ -639,7 +639,7 @@ namespace AddressBookDll
 		{
 			if(GroupView.SelectedNode!=null && GroupView.SelectedNode.Tag!=null)
 			{
-				if(opencvs.ShowDialog()==DialogResult.OK)
+				if(opencsv.ShowDialog()==DialogResult.OK)
 				{
 					AddressBookWorker worker= new AddressBookWorker();
                     // The import needs this config file as well as the CSV file.
@@ -648,7 +648,7 @@ namespace AddressBookDll
                         Mbox(@"Failed load contacts. Not exist config. file """ + ConfigAddrLangPath + @"""");
                         return;
                     }
-                    Contacts importscontact = worker.GetContactsFromCVS(opencvs.FileName,ConfigAddrLangPath);
+                    Contacts importscontact = worker.GetContactsFromCSV(opencsv.FileName,ConfigAddrLangPath);
 					// A null result means nothing is imported.
 					if(importscontact!=null)
 					{
@@ -657,7 +657,7 @@ namespace AddressBookDll
 							AddrGroup grp = (AddrGroup)GroupView.SelectedNode.Tag;
 							foreach(AddrContact addrcont in importscontact)
 							{
-                                grp.AddrCnotacts.AddContact(addrcont);
+                                grp.AddrContacts.AddContact(addrcont);
 							}
 							FillContactView(grp);
 						}
@@ -683,7 +683,7 @@ namespace AddressBookDll
 					{	
 						AddrGroup grp=(AddrGroup)GroupView.SelectedNode.Tag;						
 						AddressBookWorker worker= new AddressBookWorker();
-						worker.SaveContactsToCVS(grp.AddrCnotacts,savecsv.FileName);
+						worker.SaveContactsToCSV(grp.AddrContacts,savecsv.FileName);
 					}
 					else
                         Mbox("No group are selected. Please, select the group");
@@ -697,13 +697,13 @@ namespace AddressBookDll
 					Contacts cont= new Contacts();
 					foreach(AddrGroup grp in AdrBook)
 					{
-						foreach(AddrContact contact in grp.AddrCnotacts)
+						foreach(AddrContact contact in grp.AddrContacts)
 						{
 							cont.AddContact(contact);
 						}
 					}
 					AddressBookWorker worker= new AddressBookWorker();
-					worker.SaveContactsToCVS(cont,savecsv.FileName);
+					worker.SaveContactsToCSV(cont,savecsv.FileName);
 				}
 			}
 		}
@@ -808,7 +808,7 @@ namespace AddressBookDll
             }
         }
 
-        void ContactView_DblClik(object sender, EventArgs e)
+        void ContactView_DblClick(object sender, EventArgs e)
         {
             if (!IsReturnAddress)
                 AddrContactProperties();
@@ -855,11 +855,11 @@ namespace AddressBookDll
                 {
                     AddrContact contact = (AddrContact)item.Tag;
                     AddrGroup grp = (AddrGroup)GroupView.SelectedNode.Tag;
-                    grp.AddrCnotacts.AddContact(contact);
+                    grp.AddrContacts.AddContact(contact);
                     // Each contact is added to the target before it is removed from the source
                     // group.
                     AddrGroup grpbefore = (AddrGroup)beforeDrag.Tag;                    
-                    grpbefore.AddrCnotacts.RemoveContact(contact);
+                    grpbefore.AddrContacts.RemoveContact(contact);
                     FillContactView(beforeDrag.Tag);
                 }
             }

@@ -9,12 +9,12 @@ namespace AddressBookDll
 {
 	public class AddressBookWorker
 	{
-		#region ReadCVSFile
-		private string ReadLineFromFile (ref FileStream cvsread)
+		#region ReadCSVFile
+		private string ReadLineFromFile (ref FileStream csvread)
 		{
 			string retstr="";
 			byte[] b = new byte[1];
-			while ((cvsread.Read(b, 0, 1) == 1) || (b[0] != (byte)13)) 
+			while ((csvread.Read(b, 0, 1) == 1) || (b[0] != (byte)13)) 
 			{
 				retstr += b.ToString();
 			}
@@ -96,16 +96,16 @@ namespace AddressBookDll
 		/// Emails[0], lines 1 and 2 feed FIO, line 3 Name, line 4 Phone, line 5 Fax and line 6
 		/// Company. Lines after the seventh are read but ignored.
 		/// </summary>
-		public Contacts GetContactsFromCVS(string localpath, string configpath)
+		public Contacts GetContactsFromCSV(string localpath, string configpath)
 		{
 			if ((!File.Exists(localpath)) || (!File.Exists(configpath))) return null;
 			
 			Contacts retContacts = new Contacts();
-			StreamReader cvsread = new StreamReader(localpath, System.Text.Encoding.Default);
-			string cvsline;
+			StreamReader csvread = new StreamReader(localpath, System.Text.Encoding.Default);
+			string csvline;
 			// The appended ';' only adds an empty trailing column, so column indices are
 			// unchanged.
-			string hdr = cvsread.ReadLine()+";";
+			string hdr = csvread.ReadLine()+";";
 
 			StreamReader inifile = new StreamReader(configpath, System.Text.Encoding.Default);
 			string lineIni = "";
@@ -166,12 +166,12 @@ namespace AddressBookDll
 				numLine++;
 			}
 
-			while (cvsread.Peek() >= 0)
+			while (csvread.Peek() >= 0)
 			{
 				string retstr = "";
-				cvsline = cvsread.ReadLine();
+				csvline = csvread.ReadLine();
 				AddrContact newContact = new AddrContact();
-				retstr = GetCsvVal(pos_w, cvsline);
+				retstr = GetCsvVal(pos_w, csvline);
 				if ((retstr != null) && (retstr.Length > 0))
 				{
 					// FIO is the line 1 column, a space, then the line 2 column; for example,
@@ -179,12 +179,12 @@ namespace AddressBookDll
 					newContact.FIO += retstr;
 					newContact.FIO +=  " ";
 				}
-				retstr = GetCsvVal(pos_n, cvsline);
+				retstr = GetCsvVal(pos_n, csvline);
 				if ((retstr != null) && (retstr.Length > 0))
 				{
 					newContact.FIO += retstr;
 				}
-				retstr = GetCsvVal(pos_s, cvsline);
+				retstr = GetCsvVal(pos_s, csvline);
 				if ((retstr != null) && (retstr.Length > 0))
 				{
 					newContact.Name = retstr;
@@ -193,19 +193,19 @@ namespace AddressBookDll
 				// There is always exactly one email slot, which stays null if the column is absent
 				// or empty.
 				newContact.Emails = new string[1];
-				retstr = GetCsvVal(pos_nik, cvsline);
+				retstr = GetCsvVal(pos_nik, csvline);
 				if ((retstr != null) && (retstr.Length > 0)) newContact.Emails[0] = retstr;
-				retstr = GetCsvVal(pos_p, cvsline);
+				retstr = GetCsvVal(pos_p, csvline);
 				if ((retstr != null) && (retstr.Length > 0))
 				{
 					newContact.Phone = retstr;
 				}
-				retstr = GetCsvVal(pos_f, cvsline);
+				retstr = GetCsvVal(pos_f, csvline);
 				if ((retstr != null) && (retstr.Length > 0))
 				{
 					newContact.Fax = retstr;
 				}
-				retstr = GetCsvVal(pos_c, cvsline);
+				retstr = GetCsvVal(pos_c, csvline);
 				if ((retstr != null) && (retstr.Length > 0))
 				{
 					newContact.Company = retstr;
@@ -216,14 +216,14 @@ namespace AddressBookDll
 
 				retContacts.AddContact(newContact);
 			}
-			cvsread.Close();
+			csvread.Close();
 			inifile.Close();			
 			return retContacts;
 
 		}
 
 
-		#endregion ReadCVSFile
+		#endregion ReadCSVFile
 
 		#region ReadWriteXML
 
@@ -316,11 +316,11 @@ namespace AddressBookDll
 						newGroup.Parent = Convert.ToUInt32(GroupChildNodes[2].InnerText);
 						if (GroupChildNodes[3].HasChildNodes) // если есть контакты, проверяем правильность заполнения.
 						{
-							newGroup.AddrCnotacts = GetContactsXML(GroupChildNodes[3]);
+							newGroup.AddrContacts = GetContactsXML(GroupChildNodes[3]);
 						}
 						else
 						{
-							newGroup.AddrCnotacts = new Contacts();
+							newGroup.AddrContacts = new Contacts();
 						}
 						// The AddGroup result is not checked. A group whose parent does not appear
 						// earlier in the file is left out of the result.
@@ -359,7 +359,7 @@ namespace AddressBookDll
 				xParent.InnerText = Convert.ToString(addrg.Parent);
 				// Contact children are appended in the order GetContactsXML reads them by index,
 				// so the two must change together.
-				foreach(AddrContact AddrCont in addrg.AddrCnotacts)
+				foreach(AddrContact AddrCont in addrg.AddrContacts)
 				{
 					XmlElement xContact = addrbook.CreateElement("Contact");
 					//заполнение параметров контактов
@@ -412,7 +412,7 @@ namespace AddressBookDll
 		/// Writes one row per email address, so a contact with three emails produces three rows
 		/// that differ only in the email column. A contact without emails gets one row with an empty email column.
 		/// </summary>
-		public void SaveContactsToCVS(Contacts cnts, string path)
+		public void SaveContactsToCSV(Contacts cnts, string path)
 		{
 			try
 			{

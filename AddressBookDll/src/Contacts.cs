@@ -11,7 +11,7 @@ namespace AddressBookDll
 		public string Name = "";
 		public UInt32 UID = 0;
 		public UInt32 Parent = 0;
-		public Contacts AddrCnotacts = new Contacts();
+		public Contacts AddrContacts = new Contacts();
 	}
 
 	/// <summary>

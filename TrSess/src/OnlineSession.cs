@@ -931,7 +931,7 @@ namespace TrSess
 		}
 		if(System.IO.File.Exists(tmp_fname) == true)
 		{
-    	    	    int ret = msgWork.SetMsgCompressedSzieHdrParam(tmp_fname, short_path, fsize);
+    	    	    int ret = msgWork.SetMsgCompressedSizeHdrParam(tmp_fname, short_path, fsize);
 		    LogUtil.PutLog(String.Format("File <{0}> set compr size {1}, result {2}",tmp_fname,fsize,ret),2,0);
 		}
 		delegUpdateTrStatUncomprMainWnd(cnt,-1,-1);

@@ -1242,7 +1242,7 @@ namespace TrSess
 
 					if(File.Exists(msgHdrBuf)==true)
 					{
-						int i2=msgWork.SetMsgCompressedSzieHdrParam(msgHdrBuf,buf_fname,mszcmpr);
+						int i2=msgWork.SetMsgCompressedSizeHdrParam(msgHdrBuf,buf_fname,mszcmpr);
 						LogUtil.PutLogTmp(String.Format("File <{0}> set compr size {1}, result {2}",
 							msgHdrBuf,mszcmpr,i2),Uid,2);
 					}
@@ -1668,7 +1668,7 @@ namespace TrSess
 
 			// On a failed close the break state is written instead of the complete state. The
 			// message bookkeeping still runs so partial results are recorded.
-			TranspWrk.WriteBrakeDataInf();
+			TranspWrk.WriteBreakDataInf();
 			ProcessSentRcvdMsgID();
 			TranspWrk.FreeParams();
 			LogUtil.PutTmpToLog(Uid);

@@ -177,7 +177,7 @@ namespace Zaldebex
                         MsgInfo msgInf = new MsgInfo(null);
                         // Records the archive size in the unpacked header before parsing it. This
                         // lets ProcessMsgFromTransp and the message list see CompressedSize.
-                        int wres = SetMsgCompressedSzieHdrParam(msgHdrFname, str, fsize);
+                        int wres = SetMsgCompressedSizeHdrParam(msgHdrFname, str, fsize);
                         ULog.PutLog(string.Format("File <{0}> set compr size {1}, result {2}", msgHdrFname,fsize, wres), 1, 0);
 
                         sres = ProcessMsgFromTransp(msgHdrFname, str, ref msgInf, ref inbFldSet);

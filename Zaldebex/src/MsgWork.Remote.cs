@@ -68,7 +68,7 @@ namespace Zaldebex
 				// copied to Outbox, so the Outbox copy carries the updated size.
 				msgInf.CompressedSize = (int) comprsize;
 				// и изменим размер в заголовке файла
-				SetMsgCompressedSzieHdrParam(msgInf.fNameFull, msgInf.ID, (int) comprsize);
+				SetMsgCompressedSizeHdrParam(msgInf.fNameFull, msgInf.ID, (int) comprsize);
 			}
 			else
 			{
@@ -552,7 +552,7 @@ FailedToZip:
         }
 		
 		/// Check local users for sent messages
-		public int CheckLocalUsersFroSentMsg(ref MsgInfo msgInf, string ID, ref FldNodeSet fldSetFrom)
+		public int CheckLocalUsersForSentMsg(ref MsgInfo msgInf, string ID, ref FldNodeSet fldSetFrom)
 		{
 			if (UsrsArr.GetCount() < 1) return 0;
 			

@@ -467,7 +467,7 @@ namespace Zaldebex
             return 1;
         }
 
-        public int SetMsgCompressedSzieHdrParam(string Fname, string msgID, int btval)
+        public int SetMsgCompressedSizeHdrParam(string Fname, string msgID, int btval)
         {
             System.IO.FileStream fs = null;
             try

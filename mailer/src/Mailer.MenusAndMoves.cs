@@ -337,11 +337,11 @@ namespace mailer
 		public bool MoveCopyMsgFromFoundMsgView(ref FldNodeSet fldSetFrom, ref FldNodeSet fldSetTo, ref MsgInfo msgInf, bool move, bool delete)
 		{
 			
-			bool delPermanet=false, delOut=false;
+			bool delPermanent=false, delOut=false;
 			if(fldSetFrom.Mode == FolderInf.FLD_TYPE_DELETED && delete==true)
 			{
 				//chk here we are in Deleted folder!
-				delPermanet = true;
+				delPermanent = true;
 			}
 			else
 			if(fldSetFrom.Mode == FolderInf.FLD_TYPE_OUTBOX && delete==true)
@@ -392,7 +392,7 @@ namespace mailer
 				}
 				
 
-				MoveCopyMsgFiles(ref fldSetFrom, ref fldSetTo, ref msgInf, delPermanet, numFoundItem, move);
+				MoveCopyMsgFiles(ref fldSetFrom, ref fldSetTo, ref msgInf, delPermanent, numFoundItem, move);
 			}
 
 			if(FldTreeView.SelectedNode != null)
@@ -468,12 +468,12 @@ namespace mailer
 			msgWork.WriteXMLmsgListFile(ref fldSetFrom);
 		}
 
-		public int MoveCopyMsgFiles(ref FldNodeSet fldSetFrom, ref FldNodeSet fldSetTo, ref MsgInfo SeldMsg, bool delPermanet, int itIndex, bool move)
+		public int MoveCopyMsgFiles(ref FldNodeSet fldSetFrom, ref FldNodeSet fldSetTo, ref MsgInfo SeldMsg, bool delPermanent, int itIndex, bool move)
 		{
 			int itCountRes = 0;
 			MsgInfo	tmpMsgInfDest = new MsgInfo(SeldMsg);
 			
-			if(delPermanet == true)
+			if(delPermanent == true)
 			{
 				string error="";
 				if(scutil.FilesWork.TryDelFile(SeldMsg.fNameFull, ref error) == false)
@@ -508,12 +508,12 @@ namespace mailer
 			// The list item is removed only when the message was actually moved or deleted and was
 			// found in the visible list; itIndex is -1 when the message was found only in
 			// msgArrLoaded.
-			if((move || delPermanet) && itIndex >= 0)
+			if((move || delPermanent) && itIndex >= 0)
 			{
 				fldSetFrom.msgLV.Items.RemoveAt(itIndex);
 			}
 			
-			if(delPermanet == true)return 1;
+			if(delPermanent == true)return 1;
 			
 			// The moved or copied message is added to the display only when the target folder is
 			// the one currently shown; at the start none is.
@@ -527,7 +527,7 @@ namespace mailer
 		public bool MoveCopyMsg(ref FldNodeSet fldSetFrom, ref FldNodeSet fldSetTo, ref MsgInfo msgInf, int selcnt, bool move, bool delete)
 		{
 			
-			bool delPermanet=false, delOut=false;
+			bool delPermanent=false, delOut=false;
 			// The prompt text shows at least 1, because the single-message path passes selcnt as
 			// -1.
 			int itSelcnt = 1;
@@ -544,7 +544,7 @@ namespace mailer
 				{
 					return false;
 				}
-				delPermanet = true;
+				delPermanent = true;
 			}
 			else
 			if(fldSetFrom.Mode == FolderInf.FLD_TYPE_OUTBOX && delete==true)
@@ -613,7 +613,7 @@ namespace mailer
 						MsgDeleteFromLocalOutQueue(msgInf.ID);
 					}
 
-					MoveCopyMsgFiles(ref fldSetFrom, ref fldSetTo, ref msgInf, delPermanet, numFoundItem, move);
+					MoveCopyMsgFiles(ref fldSetFrom, ref fldSetTo, ref msgInf, delPermanent, numFoundItem, move);
 				}
 			}
 			else
@@ -632,7 +632,7 @@ namespace mailer
 				
 				// lvItem.Index is taken at this point, not cached earlier, because each removal
 				// before it shifts the indices of the items after it.
-				if(MoveCopyMsgFiles(ref fldSetFrom, ref fldSetTo, ref SeldMsg, delPermanet, lvItem.Index, move) == 1 && move)
+				if(MoveCopyMsgFiles(ref fldSetFrom, ref fldSetTo, ref SeldMsg, delPermanent, lvItem.Index, move) == 1 && move)
 				{
 					// MoveCopyMsgFiles removes the moved item from SelectedItems, so the same
 					// index now holds the next selected item; stepping i back and shrinking selcnt

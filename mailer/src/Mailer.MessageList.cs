@@ -20,7 +20,7 @@ namespace mailer {
   public partial class Mailer : System.Windows.Forms.Form {
 
 //-------------------------------------------------------------------------------
-public void DisplayMshHdrWnd() {
+public void DisplayMsgHdrWnd() {
 //-------------------------------------------------------------------------------
   ClearMsgHdrWnd();
 
@@ -64,7 +64,7 @@ public void DisplayMshHdrWnd() {
     lblCC.Visible = true;
     tbCC.Visible = true;
   }
-} /* void DisplayMshHdrWnd (void) */
+} /* void DisplayMsgHdrWnd (void) */
 
 //-------------------------------------------------------------------------------
 public void DisplayPrevMsg (ref MsgInfo inf, ref int lvMsgIndex) {
@@ -211,7 +211,7 @@ public void LoadDisplaySeldMsg () {
     htmlMsgBody.body.innerHTML = htmlContent;
   }
 
-  DisplayMshHdrWnd ();
+  DisplayMsgHdrWnd ();
   
   if (!curSeldMsg.Read) {
     msgWork.SetMsgByteHdrParam (ref curSeldMsg, 1, "\r\nread: ", 0);

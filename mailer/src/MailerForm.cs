@@ -607,7 +607,7 @@ namespace mailer
 						msgWork.SetMsgByteHdrParam(ref currMsg, 2, "\r\nmsgtype: ", -1);
 						msgWork.SetMsgByteHdrParam(ref currMsg, 3, "\r\nmsgstatustype: ", -1);
 						msgWork.SetMsgByteHdrParam(ref currMsg, 0, "\r\nread: ", -1);
-						int bresult = msgWork.CheckLocalUsersFroSentMsg(ref currMsg, currItem, ref gfldSetOutbox);
+						int bresult = msgWork.CheckLocalUsersForSentMsg(ref currMsg, currItem, ref gfldSetOutbox);
 						// If the check returns 1, the message is removed from all lists and its
 						// file is deleted instead of moving to Sent Items.
 						if(bresult != 1)

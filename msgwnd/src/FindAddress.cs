@@ -274,7 +274,7 @@ namespace msgwnd
 				// selected.
 				if( cmbGroups.SelectedItem.ToString() == ag.Name )
 				{
-					foreach ( AddrContact ac in ag.AddrCnotacts )
+					foreach ( AddrContact ac in ag.AddrContacts )
 					{
 						ListViewItem lvi = new ListViewItem( ac.Name );
 						// Only the first address is shown, so every contact needs at least one

@@ -304,13 +304,13 @@ namespace msgwnd
             {
                 bool found = a[0].Length < 1;
                 foreach (AddrGroup g in book)
-                    foreach (AddrContact c in g.AddrCnotacts)
+                    foreach (AddrContact c in g.AddrContacts)
                         foreach (string em in c.Emails ?? new string[0]) if (String.Compare(em, a[0], true) == 0) found = true;
                 if (found) continue;
                 AddrContact ac = new AddrContact();
                 ac.Name = a[1].Length > 0 ? a[1] : a[0];
                 ac.Emails = new string[] { a[0] };
-                grp.AddrCnotacts.AddContact(ac);
+                grp.AddrContacts.AddContact(ac);
             }
             abw.SaveAddressBookToXML(book, msgWork.AddrBookFile);
         }

@@ -1136,7 +1136,7 @@ namespace sctransp
 			SaveSync(arr);
 		}
 
-		public void WriteBrakeDataInf()
+		public void WriteBreakDataInf()
 		{
 			WriteCompleteDataInf();
 		}
