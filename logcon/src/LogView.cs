@@ -158,7 +158,7 @@ namespace logcon
 				return(FirstSzLoaded);
 			}
 
-			len = (int)radmWork.GetBufLenToRcv();
+			len = radmWork.GetBufLenToRcv();
 			if( len <= 0)
 			{
 				ebuf += string.Format("Failed recive ID [{0}] from FleetMail Server Light, error: Size to load < 0",GetMsg1);
@@ -485,8 +485,7 @@ namespace logcon
 
 		
 		num_lines = RTBox.Lines.Length;
-		string[] lines = new string[num_lines];
-		lines = RTBox.Lines;
+		string[] lines = RTBox.Lines;
 		RTBox.Clear();
 		for(ncurind=0; ncurind<num_lines; ncurind++)
 		{
@@ -570,14 +569,14 @@ namespace logcon
 			m_val_nCurPos = RTBox.Text.Length;
 		}
 
-		opp= (int)m_val_nCurPos;
+		opp= m_val_nCurPos;
 			
 	// Walks backwards from just before m_val_nCurPos, matching the pattern from its last
 	// character. ng counts matched characters; on a mismatch after a partial match, opp moves back
 	// so the scan resumes one character before the previous candidate end. When ng reaches idlen, opp is the first
 	// character of the match. For text "abcab", pattern "ab" and start 5, 'b' matches at 4 and 'a'
 	// at 3, so 3 is selected; the next call starts from index 2.
-	while(ng != idlen && (opp = (int)(opp-1)) >= 0)
+	while(ng != idlen && (opp = opp-1) >= 0)
     {
 	    if(sval_SearchIn[opp] != sval_SearchStr[tmplen-1])
 	    {
@@ -595,7 +594,7 @@ namespace logcon
         }
 	}
 	
-	ret_cp1= (int)opp;
+	ret_cp1= opp;
 	
 	if(ng != idlen )
 	{
@@ -605,13 +604,13 @@ namespace logcon
 	}
 	else
 	{
-	    ret_cp1 = (int)opp; 
+	    ret_cp1 = opp; 
 		retInd= ret_cp1;
 	
 		RTBox.Select(retInd,idlen);
-		m_val_nCurPos  =(int)retInd;
+		m_val_nCurPos  =retInd;
 		// Storing the match end lets a following forward search continue past this match.
-		m_val_nPrevPos = (int)((int)retInd + idlen);
+		m_val_nPrevPos = retInd + idlen;
 		
 	}
 // Сохраним текущее состояние строки поиска для сбрасывания значения m_nCurPos
@@ -660,10 +659,10 @@ namespace logcon
 		}
 		else
 		{	
-			nSrch = (int)m_val_nCurPos;
+			nSrch = m_val_nCurPos;
 			
 // Сохраним конец последней найденной строки 
-			m_val_nPrevPos =  (int)(nSrch+ sval_SearchStr.Length);
+			m_val_nPrevPos =  nSrch+ sval_SearchStr.Length;
 		
 			RTBox.Select(nSrch,sval_SearchStr.Length);
 

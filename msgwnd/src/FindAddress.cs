@@ -343,7 +343,7 @@ namespace msgwnd
 			
 			for( int i = 0; i < max; i++ )
 			{
-				if ( rcpArr.GetItem(i).mode == mode && string.Compare( (string)name, rcpArr.GetItem(i).Name, true ) == 0 )
+				if ( rcpArr.GetItem(i).mode == mode && string.Compare( name, rcpArr.GetItem(i).Name, true ) == 0 )
 				{
 					rcpArr.DelAt(i);
 					// After DelAt, the next item shifts into slot i. Stepping back re-checks that

@@ -971,9 +971,8 @@ namespace prconf {
 		public void AddAddrFirstFromFields() {
 			int i = 0;
 			addrInvalid = false;
-			string[] Lines = new string[rtbTo.Lines.Length];
 			// заполняем таблицу получателей
-			Lines = rtbTo.Lines;
+			string[] Lines = rtbTo.Lines;
 			for (i = 0; i < Lines.Length; i++) {
 				// Lines shorter than 3 characters, including blank ones, are skipped. The first
 				// invalid address stops parsing, and addresses added before it stay in rcpArr.
@@ -986,7 +985,6 @@ namespace prconf {
 				// Добавляем нового получателя
 				AddRcpArr(Lines[i], Lines[i], 0);
 			}
-			Lines = new string[rtbCC.Lines.Length];
 			Lines = rtbCC.Lines;
 			for (i = 0; i < Lines.Length; i++) {
 				if (Lines[i].Length < 3) continue;
@@ -1016,8 +1014,7 @@ namespace prconf {
 			int j = rtbTo.GetLineFromCharIndex(i);
 			int start = 0;
 
-			string[] Lines = new string[rtbTo.Lines.Length];
-			Lines = rtbTo.Lines;
+			string[] Lines = rtbTo.Lines;
 			for (i = 0; i < Lines.Length; i++) {
 				if (i == j) {
 					rtbTo.Select(start, Lines[i].Length);
@@ -1035,8 +1032,7 @@ namespace prconf {
 			int j = rtbCC.GetLineFromCharIndex(i);
 			int start = 0;
 
-			string[] Lines = new string[rtbCC.Lines.Length];
-			Lines = rtbCC.Lines;
+			string[] Lines = rtbCC.Lines;
 			for (i = 0; i < Lines.Length; i++) {
 				if (i == j) {
 					rtbCC.Select(start, Lines[i].Length);
@@ -1062,8 +1058,7 @@ namespace prconf {
 				str = str.Substring(1, i - 3);
 				RemRcpArr(str, 0);
 				// переписываем текст без имени
-				string[] Lines = new string[rtbTo.Lines.Length];
-				Lines = rtbTo.Lines;
+				string[] Lines = rtbTo.Lines;
 				string buf = "";
 				for (i = 0; i < Lines.Length; i++) {
 					// Only lines that equal the whole selection, compared case-insensitively, are
@@ -1087,8 +1082,7 @@ namespace prconf {
 				str = str.Substring(1, i - 3);
 				RemRcpArr(str, 1);
 				// переписываем текст без имени
-				string[] Lines = new string[rtbCC.Lines.Length];
-				Lines = rtbCC.Lines;
+				string[] Lines = rtbCC.Lines;
 				string buf = "";
 				for (i = 0; i < Lines.Length; i++) {
 					if (String.Compare(Lines[i], rtbCC.SelectedText, true) != 0) 
@@ -1105,8 +1099,7 @@ namespace prconf {
 			int j = rtbTo.GetLineFromCharIndex(i);
 			int start = 0;
 
-			string[] Lines = new string[rtbTo.Lines.Length];
-			Lines = rtbTo.Lines;
+			string[] Lines = rtbTo.Lines;
 			for (i = 0; i < Lines.Length; i++) {
 				if (i == j) {
 					rtbTo.Select(start, Lines[i].Length);
@@ -1122,8 +1115,7 @@ namespace prconf {
 			int j = rtbCC.GetLineFromCharIndex(i);
 			int start = 0;
 
-			string[] Lines = new string[rtbCC.Lines.Length];
-			Lines = rtbCC.Lines;
+			string[] Lines = rtbCC.Lines;
 			for (i = 0; i < Lines.Length; i++) {
 				if (i == j) {
 					rtbCC.Select(start, Lines[i].Length);

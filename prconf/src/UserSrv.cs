@@ -316,8 +316,7 @@ namespace prconf
 			}
 
 			emails = "";
-			string[] Lines = new string[tbEmailList.Lines.Length];
-			Lines = tbEmailList.Lines;
+			string[] Lines = tbEmailList.Lines;
 			for (n = 0; n < tbEmailList.Lines.Length; n ++) {
 
 				// Lines shorter than two characters are skipped. If every line is skipped, emails
