@@ -309,6 +309,7 @@ public class MailerFolderTests
 			FoundMsgView v = Shown<FoundMsgView>();
 			ListView lv = F<ListView>(v, "lvFoundMsgs");
 			Assert.Equal(2, lv.Items.Count);
+			lv.Columns[5].Width = 190;
 			for (int c = 0; c < lv.Columns.Count; c++)
 				typeof(FoundMsgView).GetMethod("lvFoundMsgs_ColumnClick", All).Invoke(v, new object[] { lv, new ColumnClickEventArgs(c) });
 			// sorted by the last column clicked, the folder: Box before Inbox
@@ -344,8 +345,36 @@ public class MailerFolderTests
 			Assert.Equal(1, Files(Mailer.gfldSetDeleted));
 			Assert.Equal(Mailer.gfldSetDeleted.FldFullName, lv.Items[0].SubItems[7].Text);
 			v.Close();
-			m.Close();
 			Assert.Equal(0, env.Boxes);
+
+			// the next find has the widths this one saved; a found message's folder is deleted, Reply still opens
+			Answer(env, f => { Filter d = (Filter)f; d.radBtnFindMsgInAllFld.Checked = true; d.chkBoxFltMsgFindSender.Checked = d.chkBoxFltMsgFindRcp.Checked = false; d.txtBoxFltSubject.Text = "ALPHA"; F<Button>(d, "btnOK").PerformClick(); });
+			Click(m, "toolStripSplitBtnFilter1");
+			v = Shown<FoundMsgView>();
+			lv = F<ListView>(v, "lvFoundMsgs");
+			Assert.Equal(190, lv.Columns[5].Width);
+			TreeView tv = Mailer.fldWork.FldTreeView;
+			TreeNode box = Mailer.fldWork.FindFolder(tv.Nodes, "Folders\\Box");
+			foreach (ListViewItem it in lv.Items) it.Selected = it.SubItems[7].Text == "Drafts";
+			Answer(env, Pick(((FldNodeSet)box.Tag).FldMboxPath));
+			Click(v, "toolStripBtnMove");
+			tv.SelectedNode = box;
+			Answer(env, Yes);
+			Click(m, "toolStripBtnFolderDelete");
+			Click(v, "toolStripBtnReply");
+			modes = "";
+			foreach (Form f in new List<Form>(Forms())) if (f is msgwnd.MsgNew) { modes += ((msgwnd.MsgNew)f).mode; f.Close(); }
+			Assert.Equal("1", modes);
+			// Copy and Delete pass it over
+			Answer(env, Pick(drafts.FldMboxPath));
+			Click(v, "toolStripBtnCopyMsg");
+			Answer(env, Yes);
+			Click(v, "toolStripBtnDelete");
+			Assert.Equal(0, Files(drafts));
+			v.Close();
+			m.Close();
+			// the one box: the reply could not read the deleted message's body
+			Assert.Equal(1, env.Boxes);
 		}
 	}
 

@@ -272,9 +272,9 @@ namespace mailer
             string err = "";
             int i;
 
-            // Widths are stored from column 2 onward, joined with ';'. For example,
-            // "28;120;100;200;90;150" covers columns 2 through 7.
-            i = 2;
+            // Widths are stored from column 3 onward, joined with ';'. For example,
+            // "120;100;200;90;150" covers columns 3 through 7.
+            i = 3;
             while (i < lvFoundMsgs.Columns.Count)
             {
                 // The first width is written without a leading separator, so the split on load
@@ -453,6 +453,7 @@ namespace mailer
                 // fldSet carries over between turns of the loop. FindFldSet looks the folder up
                 // again only when this message's folder differs from the previous one.
                 FindFldSet(ref fldSet, ref SeldMsg);
+                if (fldSet == null) { i++; continue; }
                 rc = delegDeleteMsgFromLv(ref SeldMsg, ref fldSet);
                 if (rc == 1)
                 {
@@ -763,7 +764,7 @@ namespace mailer
             wndNew = new msgwnd.MsgNew(ref msgInfNew);
             wndNew.ComprLevel = Mailer.ComprLevel;
             wndNew.SlcdMsgFldIndex = 0;
-            wndNew.SlcdFldPath = fldSet.FldMboxPath;
+            if (fldSet != null) wndNew.SlcdFldPath = fldSet.FldMboxPath;
             wndNew.msgWork = Mailer.msgWork;
             wndNew.mode = mode;
             wndNew.WorkMode = 0;
@@ -860,9 +861,9 @@ namespace mailer
                 IT = lvFoundMsgs.SelectedItems[i];
                 SeldMsg = (MsgInfo)IT.Tag;
                 FindFldSet(ref fldSetFrom, ref SeldMsg);
-                // Messages already in the target mailbox path are skipped, so nothing is copied or
-                // moved onto itself.
-                if (String.Compare(fldSetFrom.FldMboxPath, path, true) == 0)
+                // Messages already in the target mailbox path, or whose folder is gone, are skipped,
+                // so nothing is copied or moved onto itself.
+                if (fldSetFrom == null || String.Compare(fldSetFrom.FldMboxPath, path, true) == 0)
                 {
                     i++;
                     continue;
