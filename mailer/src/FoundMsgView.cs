@@ -171,7 +171,7 @@ namespace mailer
                 i++;
             }
             RegistryKey wndKey;
-            wndKey = Registry.LocalMachine.OpenSubKey(String.Format("{0}\\WndSizePos", Mailer.appRootKey), true);
+            wndKey = Registry.LocalMachine.OpenSubKey(String.Format("{0}\\WndSizePos", Mailer.appRootKey), false);
             if (wndKey != null)
             {
                 strSz = "";
