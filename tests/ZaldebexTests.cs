@@ -238,6 +238,11 @@ public class ZaldebexTests
 			Assert.Equal(1, env.Msg.LoadProfiles());
 			Assert.Equal("u1", env.Msg.ConnProfArr.GetItem(0).UserName);
 			Assert.True(env.Msg.ConnProfArr.GetItem(0).isDefault);
+			// imported again, with the default profile now stored: the next section is still read
+			File.WriteAllText(cfg, "[CONNECTION_PROFILES]\r\nDefaultProfile=main\r\n[TRANSPORT]\r\nTcpPort=8300\r\n");
+			env.Msg.LoadClientConfigFromFile(cfg);
+			env.Msg.FirstRunInit();
+			Assert.Equal(8300, env.Msg.iniSet.TcpPort);
 		}
 	}
 

@@ -482,11 +482,12 @@ namespace Zaldebex
                     }
                     else
                     {   bool writeReg = false ;
+                        string regDefProf = "";
 
-                        if( ! WorkRegistry.GetStringVal( ref hKey, "DefaultProfile" ,ref buf ,ref lastErr ) )
+                        if( ! WorkRegistry.GetStringVal( ref hKey, "DefaultProfile" ,ref regDefProf ,ref lastErr ) )
                         {   writeReg = true;
                         }
-                        else if( buf.Length > 0 && string.Compare(buf, defProf, true) != 0 )  
+                        else if( regDefProf.Length > 0 && string.Compare(regDefProf, defProf, true) != 0 )  
                         {   writeReg = true;
                         }
 
