@@ -72,17 +72,17 @@ namespace Zaldebex
 
                 if (prof.DeviceType == 0)
                 {
-                    cmd += string.Format("{0}\x01{1}\x01{2}\x01{3}\x01{4}\x01{5}"
+                    cmd += string.Format("\x01{0}\x01{1}\x01{2}\x01{3}\x01{4}\x01{5}"
                     ,prof.ComPort,
                     prof.DialNum,
                     prof.Modem,
-                    prof.DialTone,
+                    Convert.ToInt32( prof.DialTone ),
                     0,
                     Convert.ToInt32( prof.isDefault )) ;
                 }
                 else
                 {
-                    cmd += string.Format("{0}\x01{1}\x01{2}\x01{3}\x01{4}\x01{5}"
+                    cmd += string.Format("\x01{0}\x01{1}\x01{2}\x01{3}\x01{4}\x01{5}"
                     , prof.ServerIP
                         ,prof.ServerName
                         ,prof.TcpPort
