@@ -110,6 +110,10 @@ public class ZaldebexTests
 			Assert.Equal(1, env.Msg.CheckFromTranspMsg(ref arr));
 			Assert.True(File.Exists(env.Inbox + "\\" + m.ID + ".msg"));
 			Assert.Equal(m.ID, env.Fld(env.Inbox).msgList.message[0].ID);
+			// the same message again: a numbered file, and the list names that file
+			File.Copy(env.Inbox + "\\" + m.ID + ".msg", env.Path("transport\\decompress\\" + m.ID + ".msg"));
+			Assert.Equal(1, env.Msg.CheckFromTranspMsg(ref arr));
+			Assert.Equal(m.ID + "-0.msg", env.Fld(env.Inbox).msgList.message[1].fName);
 			Assert.Single(Directory.GetFiles(box, "*.msg"));
 			Assert.Equal("attached text", File.ReadAllText(aftDir + "\\data.csv"));
 			Assert.Contains("urgent: report", File.ReadAllText(aftDir + "\\" + m.ID + ".msg"));

@@ -727,6 +727,7 @@ namespace Zaldebex
                         if ( !File.Exists( toPutFname ) ) //yes find
                         {
                             msgInf.ID += string.Format( "-{0}", i );
+                            msgInf.fName = string.Format( "{0}-{1}.msg", msgID, i );
                             break;
                         }
                     }
