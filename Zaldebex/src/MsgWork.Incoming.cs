@@ -182,7 +182,7 @@ namespace Zaldebex
                 }
                 else
                 {
-                    cntBuf = "000000000 ";
+                    cntBuf = "000000000";
                     stOut.Write( cntBuf, 0, cntBuf.Length );
                     stOut.Flush();
                 }
