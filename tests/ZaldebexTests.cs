@@ -83,6 +83,10 @@ public class ZaldebexTests
 			string hdr = "";
 			Assert.Equal(1, env.Msg.ReadMessage(ref back, ref hdr));
 			Assert.Equal(m.CompressedSize, back.CompressedSize);
+			// a size with fewer digits than the one it replaces
+			Assert.Equal(1, env.Msg.SetMsgCompressedSizeHdrParam(m.fNameFull, m.ID, 7));
+			Assert.Equal(1, env.Msg.ReadMessage(ref back, ref hdr));
+			Assert.Equal(7, back.CompressedSize);
 			Assert.Equal("bob@example.com", back.rcpArr.GetItem(0).Email);
 			Assert.Equal("a.txt", back.bprtArr.GetItem(0).attachName);
 		}

@@ -500,18 +500,20 @@ namespace Zaldebex
             int ind = hstr.IndexOf(fndtxt);
             if (ind > 0)
             {
+                // The old value runs to the end of its line; the new one is padded with spaces to that width.
+                int vlen = hstr.IndexOf("\r\n", ind + fndtxt.Length) - ind - fndtxt.Length;
                 hstr = hstr.Substring(0, ind + fndtxt.Length );
                 byte[] btstr = System.Text.Encoding.UTF8.GetBytes(hstr);
                 ind = btstr.Length;
                 readedpos += ind;
                 fs.Position = readedpos;
                 string vvlb = String.Format("{0}", btval);
+                if (vlen > 0) vvlb = vvlb.PadRight(vlen);
                 byte[] vvbytes = System.Text.Encoding.UTF8.GetBytes(vvlb);
                 try
                 {
-                    // The digits are written over the old value with no padding or terminator. A
-                    // number with fewer digits than the old one leaves old digits behind it (1234
-                    // over 56789 reads as 12349). A longer number overwrites the next bytes.
+                    // The digits are written over the old value, padded to its width. A number
+                    // longer than the old value still overwrites the next bytes.
                     for (int i = 0; i < vvbytes.Length; i++)
                     {
                         fs.WriteByte(vvbytes[i]);
