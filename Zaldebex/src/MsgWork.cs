@@ -47,6 +47,8 @@ namespace Zaldebex
 
         [DllImport("shell32.dll", CharSet = CharSet.Auto)]
         public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
+        [DllImport("user32.dll")]
+        public static extern bool DestroyIcon(IntPtr hIcon);
 
         #endregion
 
@@ -355,9 +357,10 @@ namespace Zaldebex
             }
 
             SHFILEINFO shinfo = new SHFILEINFO();
-            // Asks only for the small icon. The returned handle is wrapped as is in an Icon.
+            // Asks only for the small icon. The Icon is a copy, so the shell's handle is destroyed.
             SHGetFileInfo(tempfname, 0,  ref shinfo, (uint)Marshal.SizeOf(shinfo), SHGFI_ICON | SHGFI_SMALLICON);
-            Icon ic = Icon.FromHandle(shinfo.hIcon);
+            Icon ic = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
+            DestroyIcon(shinfo.hIcon);
             return ic;
         }
 
