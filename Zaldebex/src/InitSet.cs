@@ -1178,7 +1178,9 @@ public class  ConnectProfile
 
 		public int GetPos( string item )
 		{
-		return( array.IndexOf( item ) );
+		for( int i = 0; i < array.Count; i++ )
+			if( string.Compare( GetItem( i ).Name, item, true ) == 0 ) return( i );
+		return( -1 );
 		}
 
 

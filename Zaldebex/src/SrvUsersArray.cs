@@ -17,7 +17,7 @@ namespace Zaldebex
         public int GetCount() { return array.Count; }
         public int Add(SrvUserInf item) { return array.Add(item); }
         public SrvUserInf GetItem(int pos) { return (SrvUserInf)array[pos]; }
-        public int GetPos(String item) { return array.IndexOf(item); }
+        public int GetPos(String item) { for (int i = 0; i < array.Count; i++) if (String.Compare(GetItem(i).Name, item, true) == 0) return i; return -1; }
         public void Clear() { array.Clear(); }
         /// <summary>
         /// Positions at or past the end are ignored, but a negative position still throws.
